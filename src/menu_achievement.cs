@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Placeholder behaviour with no logic yet.
+/// </summary>
+public class menu_achievement : MonoBehaviour
+{
+	// Use this for initialization
+	void Start ()
+	{
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+	}
+}
