@@ -127,7 +127,7 @@ public class EventObj : MonoBehaviour
 	public void Connect()
 	{			
 		Debug.Log("Connect");
-        mSocket.Connect("203.0.113.10", 22931);		
+        mSocket.Connect(System.Environment.GetEnvironmentVariable("RANK_SERVER_HOST") ?? "203.0.113.10", 22931);		
 	}	
 	
 	public bool IsConnected()

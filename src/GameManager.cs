@@ -76,6 +76,8 @@ public class GameManager : MonoBehaviour
 	{
 		// Caps rendering at 60 frames per second for the whole app.
 		Application.targetFrameRate = 60;
+		// Height in ninths of the width: 16 (SCREEN_SIZE.HEIGHT_16_9) on a 16:9 portrait screen.
+		BaseGame.screenSize = Screen.height * 9 / Screen.width;
 	}
 	
 	// Use this for initialization

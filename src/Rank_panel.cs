@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using EventObj;
+using static EventObj;
 
 public class Rank_panel : MonoBehaviour {
 	public GameObject rank_prefabs;

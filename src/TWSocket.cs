@@ -112,6 +112,18 @@ public class TWSocket : MonoBehaviour {
 		_eSCGetServerInfo = 100,
 	}
 	
+	// Server-to-client IDs as int constants, for case labels on miPacketID.
+	public class TPACKETID
+	{
+		public const int nNetworkTimeNo			= (int)ePacketID._eSCCheckVer;
+		public const int nRegistUerNo			= (int)ePacketID._eSCRegistUser;
+		public const int nRegistRankingNo		= (int)ePacketID._eSCRegistScore;
+		public const int nRankingInfoNo			= (int)ePacketID._eSCRankList;
+		public const int nLevelRankingInfoNo	= (int)ePacketID._eSCLevelRankList;
+		public const int nBuyItemNo				= (int)ePacketID._eSCBuyItem;
+		public const int nSendLevelNo			= (int)ePacketID._eSCLevelUP;
+	}
+	
 	public void SetSenderObj(GameObject obj)
 	{	
 		this.mEventObj = obj ;

@@ -21,10 +21,10 @@ public class Util_Game : MonoBehaviour
 	public static void Update_LoadLevel(bool _isStart, int _playwave)
 	{
 		BaseGame.boardcontrol.init_Data();
-		BaseGame.boardcontrol.Set_FireBallControl(isActive: false);
+		BaseGame.boardcontrol.Set_FireBallControl(false);
 		if (_isStart)
 		{
-			BaseGame.boardcontrol.Break_BoardTile();
+			BaseGame.boardcontrol.Break_BoardTile(true);
 		}
 		Load_FileData(Util.Get_levelName(BaseGame.loadmaplevel));
 		for (int i = 0; i < BoardControl.columns; i++)
@@ -55,7 +55,7 @@ public class Util_Game : MonoBehaviour
 				BoardControl.PlayingTiles.Add(new PlayingTile(Object.Instantiate(BaseGame.boardcontrol.Block_Prefabs) as GameObject, BLOCK_KIND.BLUE));
 				BoardControl.PlayingTiles[count].Tile.transform.localScale = BoardControl.generalScale;
 				BoardControl.PlayingTiles[count].Tile.transform.parent = BaseGame.boardcontrol.ParentGameObject.transform;
-				BoardControl.PlayingTiles[count].blockScript.Set_Active(_active: false);
+				BoardControl.PlayingTiles[count].blockScript.Set_Active(false);
 				BoardControl.PlayingTiles[count].blockScript.Set_TileCreate((BLOCK_KIND)BoardControl.m_blockType[i, j], (ITEM_KIND)BoardControl.m_itemType[i, j], _playwave, vector);
 			}
 		}

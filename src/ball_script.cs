@@ -71,12 +71,12 @@ public  class ball_script : MonoBehaviour
 	{
 		// Each serve initialised while a speed-down item is owned uses one item and saves at once;
 		// layer 1 gives 370 to 380 instead of 460 to 480.
-		if (SaveLoad.instance.shopitem_buy[(int)SHOPITEM.SPEEDDOWN]>0) 
+		if (SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_INJECTION]>0) 
 		{
 			baseSpeed = 330.0f;
 			minSpeed = baseSpeed+ _layer*40;				
 			maxSpeed = minSpeed + 10.0f;
-			SaveLoad.instance.shopitem_buy[(int)SHOPITEM.SPEEDDOWN]--;
+			SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_INJECTION]--;
 			SaveLoad.instance.Save_Data();
 		}
 		else

@@ -51,31 +51,31 @@ public class camera_script : MonoBehaviour
 		switch (nextstep)
 		{
 		case MENU_STEP.TITLE_MODE:
-			Util.Move_Panel("002_Mode_Panel");
+			Util.Move_Panel("002_Mode_Panel", true);
 			break;
 		case MENU_STEP.TITLE_HELP:
-			Util.Move_Panel("100_Help_Panel");
+			Util.Move_Panel("100_Help_Panel", true);
 			break;
 		case MENU_STEP.MODE_TITLE:
-			Util.Move_Panel("002_Mode_Panel", _active: false);
+			Util.Move_Panel("002_Mode_Panel", false);
 			break;
 		case MENU_STEP.MODE_STAGE:
-			Util.Move_Panel("003_Stage_Panel");
+			Util.Move_Panel("003_Stage_Panel", true);
 			break;
 		case MENU_STEP.HELP_TITLE:
-			Util.Move_Panel("100_Help_Panel", _active: false);
+			Util.Move_Panel("100_Help_Panel", false);
 			break;
 		case MENU_STEP.STAGE_GAME:
-			Util.Move_Panel("200_Game_Panel");
+			Util.Move_Panel("200_Game_Panel", true);
 			BaseGame.gamecontrol.Change_GameState(GAME_STATE.SET_STAGE);
 			break;
 		case MENU_STEP.STAGE_MODE:
-			Util.Move_Panel("003_Stage_Panel", _active: false);
+			Util.Move_Panel("003_Stage_Panel", false);
 			break;
 		case MENU_STEP.GAME_TITLE:
-			Util.Move_Panel("200_Game_Panel", _active: false);
-			Util.Move_Panel("003_Stage_Panel", _active: false);
-			Util.Move_Panel("002_Mode_Panel", _active: false);
+			Util.Move_Panel("200_Game_Panel", false);
+			Util.Move_Panel("003_Stage_Panel", false);
+			Util.Move_Panel("002_Mode_Panel", false);
 			break;
 		}
 		// Resetting the step to NULL lets the next Set_NextStep call go through.

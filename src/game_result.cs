@@ -178,8 +178,8 @@ public class game_result : MonoBehaviour
 			getGold += score2;
 		}
 		
-		if (BaseGame.select_pet == (int)PET_KIND.KIRI && SaveLoad.instance.pet_level [(int)PET_KIND.KIRI] > 0) {
-			float bonus = DataManager.instance.Get_PetStat ((int)PET_KIND.KIRI, SaveLoad.instance.pet_level [(int)PET_KIND.KIRI]);
+		if (BaseGame.select_pet == (int)SHOP_PET.PET_HAMSTER && SaveLoad.instance.pet_level [(int)SHOP_PET.PET_HAMSTER] > 0) {
+			float bonus = DataManager.instance.Get_PetStat ((int)SHOP_PET.PET_HAMSTER, SaveLoad.instance.pet_level [(int)SHOP_PET.PET_HAMSTER]);
 			int score2 = (int)(baseScore * (bonus / 100));
 			getGold += score2;
 		}
@@ -246,8 +246,8 @@ public class game_result : MonoBehaviour
 		int chickenBonus = BaseGame.playscore;
 		int getGold = 0;
 		
-		if (BaseGame.select_pet == (int)PET_KIND.KIRI && SaveLoad.instance.pet_level [(int)PET_KIND.KIRI] > 0) {
-			float bonus = DataManager.instance.Get_PetStat ((int)PET_KIND.KIRI, SaveLoad.instance.pet_level [(int)PET_KIND.KIRI]);
+		if (BaseGame.select_pet == (int)SHOP_PET.PET_HAMSTER && SaveLoad.instance.pet_level [(int)SHOP_PET.PET_HAMSTER] > 0) {
+			float bonus = DataManager.instance.Get_PetStat ((int)SHOP_PET.PET_HAMSTER, SaveLoad.instance.pet_level [(int)SHOP_PET.PET_HAMSTER]);
 			int score2 = (int)(chickenBonus * (bonus / 100));
 			getGold += score2;
 		}
@@ -276,11 +276,11 @@ public class game_result : MonoBehaviour
 		// Character and pet bonuses are computed from the experience before doubling, so
 		// double-exp does not multiply them.
 		int itemBonus = _expValue;
-		if (SaveLoad.instance.shopitem_buy [(int)SHOP_ITEM_KIND.DOUBLE_EXP] > 0) {
+		if (SaveLoad.instance.shopitem_buy [(int)SHOP_ITEM.ITEM_STAR] > 0) {
 			_expValue = _expValue * 2;
 			
 			// One double-exp purchase is used up per round and saved at once.
-			SaveLoad.instance.shopitem_buy [(int)SHOP_ITEM_KIND.DOUBLE_EXP]--;
+			SaveLoad.instance.shopitem_buy [(int)SHOP_ITEM.ITEM_STAR]--;
 			SaveLoad.instance.Save_Data ();
 		}
 		
@@ -296,8 +296,8 @@ public class game_result : MonoBehaviour
 			_expValue += exp2;
 		}
 		
-		if (BaseGame.select_pet == (int)PET_KIND.MOLLO && SaveLoad.instance.pet_level [(int)PET_KIND.MOLLO] > 0) {
-			float bonus = DataManager.instance.Get_PetStat ((int)PET_KIND.MOLLO, SaveLoad.instance.pet_level [(int)PET_KIND.MOLLO]);
+		if (BaseGame.select_pet == (int)SHOP_PET.PET_SPADE && SaveLoad.instance.pet_level [(int)SHOP_PET.PET_SPADE] > 0) {
+			float bonus = DataManager.instance.Get_PetStat ((int)SHOP_PET.PET_SPADE, SaveLoad.instance.pet_level [(int)SHOP_PET.PET_SPADE]);
 			int exp2 = (int)(itemBonus * (bonus / 100));
 			_expValue += exp2;
 		}
@@ -413,8 +413,8 @@ public class game_result : MonoBehaviour
 			BaseGame.playgold += getGold;
 		}
 		
-		if (BaseGame.select_pet == (int)PET_KIND.ROGOK && SaveLoad.instance.pet_level [(int)PET_KIND.ROGOK] > 0) {
-			float bonus = DataManager.instance.Get_PetStat ((int)PET_KIND.ROGOK, SaveLoad.instance.pet_level [(int)PET_KIND.ROGOK]);
+		if (BaseGame.select_pet == (int)SHOP_PET.PET_CAT && SaveLoad.instance.pet_level [(int)SHOP_PET.PET_CAT] > 0) {
+			float bonus = DataManager.instance.Get_PetStat ((int)SHOP_PET.PET_CAT, SaveLoad.instance.pet_level [(int)SHOP_PET.PET_CAT]);
 			getGold = (int)(baseGold * (bonus / 100));
 			BaseGame.playgold += getGold;
 		}

@@ -30,7 +30,7 @@ public class padgune_script : MonoBehaviour
 		// clip has not finished.
 		if( m_isActive )
 		{
-			if( BaseGame.boardcontrol.tile_movestate == TILE_MOVESTATE.NONE )
+			if( BaseGame.boardcontrol.tile_movestate == TILE_SPEED_STATE.STOP )
 			{
 				Set_ActivePadGune(false);
 			}

@@ -373,11 +373,12 @@ public class shop_chr : MonoBehaviour {
 	void Set_SelectChr () 
 	{
 		int i = BaseGame.select_chr;
+		tk2dButton shopchr_target;
 
 		if (_previndex != -1) 
 		{
 			tk2dSprite shopchr_state	= GameObject.Find(_previndex + "_chritem_state").GetComponent<tk2dSprite>();
-			tk2dButton shopchr_target	= GameObject.Find(_previndex + "_chritem_state").GetComponent<tk2dButton>();
+			shopchr_target	= GameObject.Find(_previndex + "_chritem_state").GetComponent<tk2dButton>();
 
 			shopchr_state.spriteId	= shopchr_state.GetSpriteIdByName("but_select");
 
@@ -388,7 +389,7 @@ public class shop_chr : MonoBehaviour {
 		}
 
 		tk2dSprite shopchr_current		= GameObject.Find(i + "_chritem_state").GetComponent<tk2dSprite>();
-		tk2dButton shopchr_target		= GameObject.Find(i + "_chritem_state").GetComponent<tk2dButton>();
+		shopchr_target		= GameObject.Find(i + "_chritem_state").GetComponent<tk2dButton>();
 
 		shopchr_current.spriteId = shopchr_current.GetSpriteIdByName("but_use");
 
