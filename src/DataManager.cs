@@ -18,7 +18,7 @@ internal class DataManager
 		}
 	}
 
-	// 캐릭터
+	// Characters
 	int[] m_charHp				= new int[] { 90, 90, 100, 130, 140 };
 	int[] m_maxHp				= new int[] { 250, 250, 250, 300, 300 };	// max_limit at full level, skills, item and pet
 	int[] m_charGrade			= new int[] { 0, 1, 1, 2, 3 };
@@ -28,14 +28,14 @@ internal class DataManager
 	int[] m_charLevelUpPrice	= new int[] { 300, 500, 700, 1000, 1500 };
 	int[] m_mainSkill			= new int[] { 0, 5, 5, 5, 1 };			// per level: score %, coin %, exp %, lives
 
-	// 스킬 (index 0 = level 1 = no bonus)
+	// Skills, by index: index 0 is level 1, which gives no bonus
 	int m_subSkill1				= 2;									// health per level
 	float m_subSkill2			= 0.25f;								// seconds per level
 	float[] m_subSkill4			= new float[] { 10, 2, 0.25f, 2, 2 };	// coins, exp %, magnet s, coin %, revive health
 	int[] m_skillPrice			= new int[] { 100, 100, 100, 300, 200 };	// per level, by group (0, 3 and 4 are used)
 	int[] m_itemPrice			= new int[] { 300, 500, 400, 600, 1000, 400, 500, 2000 };	// SHOP_ITEM
 
-	// 펫: stat = base + step * (level - 1)
+	// Pets: stat = base + step * (level - 1)
 	float[] m_petStatBase		= new float[] { 5, 100, 10, 1, 5, 5, 5, 1, 3, 5, 1, 3, 3, 3, 5 };
 	float[] m_petStatStep		= new float[] { 1, 100, 5, 0.5f, 1, 1, 1, 1, 0.5f, 2, 1, 0.5f, 0.5f, 0.5f, 1 };
 	int[] m_petUpPrice			= new int[] { 500, 500, 500, 500, 800, 800, 800, 1200, 800, 1200, 1200, 1200, 1500, 1500, 1500 };	// per level
@@ -43,7 +43,7 @@ internal class DataManager
 	int[] m_petRange			= new int[] { 0, 70 };
 	int[] m_petRandomRange		= new int[] { 0, 50, 80, 95 };
 
-	// 아이템 드롭 (0..149): coin, dia coin, small heart, big heart, bonus letter
+	// Item drop thresholds on a 0..149 roll: coin, diamond coin, small heart, big heart, bonus letter
 	int[] m_itemDrop			= new int[] { 20, 25, 32, 35, 45 };
 
 	int m_addClearHp			= 10;

@@ -30,11 +30,6 @@ public class RankServer : IDisposable
 	public const int WorldListSize = 50;
 	/// <summary>Records in a 3004 reply (EventObj.RecvLevelRankList reads 52).</summary>
 	public const int LevelListSize = 52;
-	/// <summary>
-	/// Rank_panel shows the level list from record 2 on (as rank 1), so records 0 and 1 of a 3004
-	/// reply are left empty and the players start at record 2.
-	/// </summary>
-	public const int LevelListSkip = 2;
 	/// <summary>Level of a newly registered player (the game starts every player at level 1).</summary>
 	public const int StartLevel = 1;
 
@@ -62,6 +57,9 @@ public class RankServer : IDisposable
 	public TextWriter Log { get; set; }
 
 	public int Port { get { lock(mLock) return mPort; } }
+
+	/// <summary>The address listened on: the game's setting RANK_SERVER_HOST, 127.0.0.1 without it.</summary>
+	public static IPAddress Address { get { return IPAddress.Parse(Environment.GetEnvironmentVariable("RANK_SERVER_HOST") ?? "127.0.0.1"); } }
 
 	public bool IsRunning { get { lock(mLock) return mListener != null; } }
 
@@ -104,9 +102,7 @@ public class RankServer : IDisposable
 		{
 			if(mListener != null)
 				throw new InvalidOperationException("RankServer is already running");
-			TcpListener listener = new TcpListener(IPAddress.Loopback, mPort);
-			// Lets a new server take the port while old connections sit in TIME_WAIT.
-			listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+			TcpListener listener = new TcpListener(Address, mPort);
 			listener.Start();
 			mPort = ((IPEndPoint)listener.LocalEndpoint).Port;
 			mListener = listener;
@@ -115,7 +111,7 @@ public class RankServer : IDisposable
 			mAcceptThread.Name = "RankServer accept";
 			mAcceptThread.Start();
 		}
-		Write("listening on 127.0.0.1:" + Port);
+		Write("listening on " + Address + ":" + Port);
 	}
 
 	/// <summary>Stops listening and closes every open connection; the data is kept.</summary>
@@ -371,11 +367,9 @@ public class RankServer : IDisposable
 		w.Write(myRank);
 
 		int size = byLevel ? LevelListSize : WorldListSize;
-		int skip = byLevel ? LevelListSkip : 0;
 		for(int i = 0; i < size; i++)
 		{
-			int n = i - skip;
-			RankUser u = (n >= 0 && n < order.Count) ? order[n] : null;
+			RankUser u = i < order.Count ? order[i] : null;
 			w.Write(u == null ? 0 : u.Score);
 			w.Write(AsciiField(u == null ? "" : u.Nickname, 32));
 			w.Write(u == null ? 0 : u.Country);
