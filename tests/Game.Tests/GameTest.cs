@@ -46,7 +46,13 @@ public abstract class GameTest : IDisposable
 		}
 		PlayerPrefs.Reload();
 		Scene.Load();
+		Engine.BuildingPrefabs = true;
+		Prefabs();
+		Engine.BuildingPrefabs = false;
 	}
+
+	/// <summary>The prefabs a test's screens need beyond the host's (built as data, before the first frame).</summary>
+	protected virtual void Prefabs() { }
 
 	/// <summary>Boots to the title; a saved user id skips the nickname panel.</summary>
 	protected void Boot()
