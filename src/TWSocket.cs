@@ -159,6 +159,8 @@ public class TWSocket : MonoBehaviour {
 		
 		if(mbSendMsg)
 		{
+			// Cleared before the handlers run, since a handler may send a request whose reply sets it again.
+			mbSendMsg = false;
 			Debug.Log("Bricks - miMsgState : " + miMsgState);
 			if(miMsgState == (int)MCState.SOCK_CONNECT)
 			{
@@ -172,21 +174,16 @@ public class TWSocket : MonoBehaviour {
 					return;	
 				}
 				
-				// SendMessage runs the receiver synchronously, so the packet can be released right
-				// after it returns.
-				mEventObj.SendMessage("RecvPacket", mtMsgPacket);
-				
-				mtMsgPacket.mpBuf = null;
+				// The packet is taken before the receiver runs, so a reply that arrives meanwhile is kept.
+				TPacket tPacket = mtMsgPacket;
 				mtMsgPacket = null;
+				mEventObj.SendMessage("RecvPacket", tPacket);
 			}
 			else if(miMsgState == (int)MCState.SOCK_CLOSED)
 			{				
 				mEventObj.SendMessage("CloseSocket", mbConnect);
-				// Moving to SOCK_START means a later flag with no new state change reports
-				// nothing.
 				miMsgState = (int)MCState.SOCK_START;
 			}
-			mbSendMsg = false;
 		}
 	}
 	
@@ -483,6 +480,7 @@ public class TWSocket : MonoBehaviour {
 			Debug.Log("Exception");
 		}
 		// Set on success and failure alike, so Update always reports ConnectSocket with mbConnect.
+		miMsgState = (int)MCState.SOCK_CONNECT;
 		mbSendMsg = true;
 	}
 	
