@@ -99,4 +99,20 @@ public class StartTests : GameTest
 		Assert.Equal("Tester", Find("myRanking").GetComponent<Rank_script>().username.text);
 		Assert.Equal(2, Server.ConnectionCount);
 	}
+
+	[Fact]
+	public void Rankings_load_again_after_the_server_closed_an_idle_line()
+	{
+		ToMainMenu();
+		EventObj.Instance.onConnect = null;
+		EventObj.Instance.Connect();
+		Assert.True(Scene.StepUntil(() => Server.OpenConnections == 1));
+		Server.Stop();
+		Scene.Run(0.2f);
+		Server.Start();
+
+		Click("01_main_ranking_total");
+		Assert.True(Scene.StepUntil(() => BaseGame.rank_panel.isLoaded));
+		Assert.Equal(3, Server.ConnectionCount);
+	}
 }
