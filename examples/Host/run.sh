@@ -4,7 +4,8 @@
 # (default: .save beside this script), so a second run starts from it.
 set -euo pipefail
 cd "$(dirname "$0")/../.."
-dotnet build Game.slnx -v q -nologo
+dotnet build examples/Host -v q -nologo
+dotnet build stubs/RankServer -v q -nologo
 export RANK_SERVER_HOST=127.0.0.1
 export UNITY_PERSISTENT_DATA_PATH="${UNITY_PERSISTENT_DATA_PATH:-$PWD/examples/Host/.save}"
 dotnet stubs/RankServer/bin/Debug/net10.0/RankServer.dll &
