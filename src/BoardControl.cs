@@ -1023,12 +1023,9 @@ public class BoardControl : MonoBehaviour {
 		}
 		
 		if ( iscount == 8 ) {
-			// Setting START before the call sends Set_BonusItem_Effect past its NULL check, so the
-			// event setup inside it is skipped when it is reached this way.
 			if ( !BaseGame.boardcontrol.isBonusEffect){
 				
 				BaseGame.boardcontrol.bisBonusEvent = true;
-				BaseGame.boardcontrol.m_effecttype = BONUS_EFFECT.START;
 				BaseGame.boardcontrol.Set_BonusItem_Effect ();	
 				BaseGame.boardcontrol.isBonusEffect = true;
 			}

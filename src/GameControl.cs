@@ -979,13 +979,13 @@ public class GameControl : MonoBehaviour {
 			return;
 		}
 		else {
-			// When time runs out, every ball named ball_1 to ball_5 that exists is missed. The
+			// When time runs out, every ball still in play (ball_1 to ball_5) is missed. The
 			// revival paths below run in the same frame.
 			if ((float)max_limit - elapsedTime <= 0) {
 				GameObject[] balls = new GameObject[5];
 				for (int i=0; i<5; i++) {
 					balls[i] = GameObject.Find("ball_"+(i+1));
-					if (balls[i] != null) {
+					if (balls[i] != null && balls[i].GetComponent<ball_script>().Get_Active()) {
 						Set_HPEffect(false);
 						balls[i].GetComponent<ball_script>().MissedBall();	// 모든 공 사라지게
 					}

@@ -156,6 +156,8 @@ public class GameManager : MonoBehaviour
 		ModalPannel.gameObject.name = "Option_Panel";
 		ModalPannel.transform.parent = GameObject.FindWithTag("GAME_MAIN").transform;
 		ModalPannel.transform.localPosition = new Vector3(0, 0, -25.0f);
+		ModalPannel.GetComponent<menu_option>().Init();
+		ModalPannel.GetComponent<menu_option>().Set_Option();
 	}
 
 	void Set_Treasure()
@@ -508,6 +510,7 @@ public class GameManager : MonoBehaviour
 				mGamePause = (GameObject)GameObject.Instantiate((GameObject)Resources.Load(GAME_PAUSE_PANEL));	
 				mGameResult = (GameObject)GameObject.Instantiate((GameObject)Resources.Load(GAME_RESULT_PANEL));	
 				mGameLevelUp = (GameObject)GameObject.Instantiate((GameObject)Resources.Load(GAME_LEVELUP_PANEL));	
+				mGameTip = (GameObject)GameObject.Instantiate((GameObject)Resources.Load(GAME_TIP_PANEL));
 				mGameStartAniReady = (GameObject)GameObject.Instantiate((GameObject)Resources.Load(GAME_STARTANI_READY));	
 				mGameEffectManager = (GameObject)GameObject.Instantiate((GameObject)Resources.Load (GAME_EFFECT_MANAGER));
 

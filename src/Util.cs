@@ -258,8 +258,7 @@ public class Util : MonoBehaviour {
 
             SaveLoad.instance.timepaddelTime = DateTime.Now.AddSeconds(-float_);
             SaveLoad.instance.Set_Paddle(temp_p, false); // 구입한것은 보충가능.
-			// Throws if no object carries the GAME_MAIN tag.
-			GameObject.FindWithTag("GAME_MAIN").SendMessage("Set_Paddle");
+			GameObject.FindWithTag("GAME_MAIN")?.SendMessage("Set_Paddle");
 		}
 		
         // Text is the time left until the next life.

@@ -72,12 +72,9 @@ public class game_result : MonoBehaviour
 		Util.Move_Panel (GameObject.FindGameObjectWithTag ("GAME_RESULT_PANEL").name, true);
 		
 		Show_Result_Simple ();
+		Show_Gold ();
 	}
 
-	/// <summary>
-	/// Show_Gold runs on every switch between simple and detail views, and each run adds its bonus
-	/// to playgold again and saves coins again.
-	/// </summary>
 	private void Show_Result_Simple ()
 	{
 		if (!isResultSimple) {
@@ -88,7 +85,6 @@ public class game_result : MonoBehaviour
 		
 		Show_Exp ();
 		Show_Score ();
-		Show_Gold ();
 		
 		tk2dSprite mMouseSprite = GameObject.Find ("10_result_chr").GetComponent<tk2dSprite>();
 		mMouseSprite.spriteId  = mMouseSprite.GetSpriteIdByName ("hero_"+(BaseGame.select_chr+1));
@@ -138,7 +134,6 @@ public class game_result : MonoBehaviour
 		
 		Show_Exp ();
 		Show_Score ();
-		Show_Gold ();
 	}
 	
 	/// <summary>

@@ -171,8 +171,8 @@ public class menu_main : MonoBehaviour {
 
 	void Update () {
 		UpdateRankingDate();
-		// The life timer text is only refreshed while no sub mode is open.
-		if( mGameController.GetComponent<GameManager>().GetCurSubMode() == ChangeModeOption.SUB_MODE.NULL ){
+		// The life timer text is only refreshed while the main menu is the sub mode.
+		if( mGameController.GetComponent<GameManager>().GetCurSubMode() == ChangeModeOption.SUB_MODE.SUBMODE_MAINMENU ){
 			m_timetext.text = Util.Update_Paddle();
 			m_timetext.Commit();
 		}

@@ -33,6 +33,6 @@ public class menu_tip : MonoBehaviour {
 		Util.Move_Panel( GameObject.FindGameObjectWithTag("GAME_TIP_PANEL").name , false);
 		
 		// Closing the tip goes straight back to the main menu.
-		BaseGame.gamecontrol.Set_MainMenu();
+		GameObject.FindGameObjectWithTag("GAME_RESULT_PANEL").SendMessage("Set_MainMenu");
 	}
 }

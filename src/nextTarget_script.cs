@@ -33,10 +33,10 @@ public class nextTarget_script : MonoBehaviour {
         // Resets the score, so Update compares from zero this round.
         BaseGame.playscore = 0;
 
-        int index = BaseGame.mWorldRankInfo.Length - 1;
+        int index = mCurRank = BaseGame.mWorldRankInfo.Length - 1;
 
-        // Finds the last entry with a positive score. If none is found, mCurRank stays at 50 and
-        // index ends at -1.
+        // Finds the last entry with a positive score. If none is found, mCurRank stays at the last
+        // entry and index ends at -1.
         for( ; index >= 0; index--) {
             if( 0 < BaseGame.mWorldRankInfo[index].miScore )
             {

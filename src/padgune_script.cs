@@ -26,11 +26,11 @@ public class padgune_script : MonoBehaviour
 	
 	void Update()
 	{
-		// The gun switches itself off once the board reports no tile movement, even if the shot
+		// The gun switches itself off once the board reports tile movement, even if the shot
 		// clip has not finished.
 		if( m_isActive )
 		{
-			if( BaseGame.boardcontrol.tile_movestate == TILE_SPEED_STATE.STOP )
+			if( BaseGame.boardcontrol.tile_movestate != TILE_SPEED_STATE.STOP )
 			{
 				Set_ActivePadGune(false);
 			}

@@ -537,8 +537,7 @@ public class shop_pet : MonoBehaviour
 				break;
 			}
 
-			// _hatch stays -1 only when HatchType is outside the four cases. A -1 index would then
-			// reach _petname in Set_PetHatchResult.
+			// _hatch stays -1 only when HatchType is outside the four cases.
 			if(_hatch == -1)
 			{
 				Set_PetHatchResult(_hatch, _range);
@@ -606,9 +605,7 @@ public class shop_pet : MonoBehaviour
 		Show_PetHatchResult();
 		Egg_Shake_Start();
 		
-		// _petname[-1] throws on the coin outcome. Because this line runs after the animation has
-		// started, the result still shows.
-		Debug.Log("_index = " + _index + " name = " + _petname[_index]);
+		Debug.Log("_index = " + _index);
 	}
 	
 	/// <summary>

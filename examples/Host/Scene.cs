@@ -56,8 +56,6 @@ public static class Scene
 
 		GameController = N(null, "GameController", typeof(GameManager));
 		GameController.tag = "GameController";
-		GameObject main = N(null, "GAME_MAIN");
-		main.tag = "GAME_MAIN";
 		GameObject native = N(null, "nativeManager", typeof(_nativeManager));
 		GameObject sound = N(null, "Sound", typeof(AudioSource), typeof(cm_sound));
 		cm_sound cm = sound.GetComponent<cm_sound>();
@@ -67,7 +65,7 @@ public static class Scene
 		cm.audio_loop = N(sound, "loop", typeof(AudioSource)).GetComponent<AudioSource>();
 		cm.audio_oneshot = N(sound, "oneshot", typeof(AudioSource)).GetComponent<AudioSource>();
 		Engine.BuildingPrefabs = false;
-		Engine.Load(GameController, main, native, sound, NetworkAlert());
+		Engine.Load(GameController, native, sound, NetworkAlert());
 	}
 
 	static GameObject NetworkAlert()
@@ -114,7 +112,7 @@ public static class Scene
 
 	static void MainPanel()
 	{
-		GameObject p = Prefab("Prefabs/002_Main_Panel", null, typeof(menu_main));
+		GameObject p = Prefab("Prefabs/002_Main_Panel", "GAME_MAIN", typeof(menu_main));
 		Many(p, typeof(tk2dTextMesh), "00_main_message_text", "11_main_paddletime_text", "08_main_treasure_point", "main_treasureCount",
 			"11_main_item_text", "20_main_paddle_count");
 		Many(p, typeof(tk2dSprite), "00_main_message_box", "01_main_chr_img", "07_main_pet_img", "0_main_paddle", "1_main_paddle",
