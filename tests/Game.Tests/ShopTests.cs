@@ -360,6 +360,10 @@ public class ShopTests : GameTest
 		Engine.Step();
 		Assert.Matches("^1[45]:[0-9]{2}$", Text("03_nopaddle_time"));
 		Assert.Equal(1000, X("009_Loading_Panel(Clone)"));
+		// A life refills while the panel is open, with no main menu to tell.
+		Save.timepaddelTime = System.DateTime.Now.AddSeconds(-901);
+		Engine.Step();
+		Assert.Equal(1, Save.paddle);
 
 		Click("02_nopaddle_ok");
 		Engine.Step();
