@@ -1,5 +1,4 @@
 using System;
-using System.Reflection.Emit;
 using UnityEngine;
 
 /// <summary>
@@ -10,7 +9,6 @@ public static class MenuPrefabs
 {
 	public static void Build()
 	{
-		StaticStartValues();
 		OptionPanel();
 		GameObject review = Scene.Prefab("prefabs/00_Review_Panel", null, typeof(popup_review));
 		Scene.Button(review, "review_yes", review, "btn_yes");
@@ -42,23 +40,5 @@ public static class MenuPrefabs
 		Scene.N(howTo, "howToImg", typeof(tk2dSprite));
 		Scene.Button(howTo, "howToNextBtn", p, "nextHelp");
 		Scene.Button(howTo, "howToClose", p, "closeHowto");
-	}
-
-	/// <summary>
-	/// GameTest.Restart zeroes the game's static fields and then calls TypeInitializer.Invoke, which on .NET 10
-	/// does not run a class constructor again, so fields such as BaseGame.paddle_Max stay 0. Runs each
-	/// constructor through IL instead (harmless once Restart itself does so).
-	/// </summary>
-	public static void StaticStartValues()
-	{
-		foreach (Type t in typeof(GameManager).Assembly.GetTypes())
-		{
-			if (t.TypeInitializer == null || t.ContainsGenericParameters) continue;
-			DynamicMethod dm = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
-			ILGenerator il = dm.GetILGenerator();
-			il.Emit(OpCodes.Call, t.TypeInitializer);
-			il.Emit(OpCodes.Ret);
-			dm.Invoke(null, null);
-		}
 	}
 }

@@ -6,8 +6,6 @@ using Xunit;
 /// <summary>Jobs 23 and 24: progress saved across restarts, and sound following the options.</summary>
 public class SaveSoundTests : GameTest
 {
-	protected override void Prefabs() { MenuPrefabs.StaticStartValues(); }
-
 	[Fact]
 	public void A_fresh_install_starts_from_the_defaults_and_saves_them()
 	{
