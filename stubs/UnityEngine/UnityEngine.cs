@@ -340,7 +340,7 @@ namespace UnityEngine
 		{
 			bool more;
 			try { more = co.routine.MoveNext(); }
-			catch { sCoroutines.Remove(co); throw; }
+			catch (Exception e) { sCoroutines.Remove(co); Debug.LogException(e); return; }
 			if (!more) { sCoroutines.Remove(co); return; }
 			object y = co.routine.Current;
 			co.waitFor = y is WaitForSeconds w ? Time.time + w.mSeconds : y;
@@ -377,10 +377,10 @@ namespace UnityEngine
 				}
 				args = new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
 			}
-			else if (value != null && message) { }
 			object r;
+			// As in Unity, an exception in a script is logged and the frame goes on.
 			try { r = m.Invoke(mb, args); }
-			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return true; }
 			if (r is IEnumerator routine) mb.StartCoroutine(routine);
 			return true;
 		}
@@ -792,6 +792,7 @@ namespace UnityEngine
 		public static void Log(object message) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
+		public static void LogException(Exception exception) { Write("Exception: ", exception); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 

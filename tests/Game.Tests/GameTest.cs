@@ -105,10 +105,13 @@ public abstract class GameTest : IDisposable
 		return go.GetComponent<tk2dBaseSprite>()?.CurrentSpriteName ?? go.GetComponent<UISprite>().spriteName;
 	}
 
+	/// <summary>Every test also checks that no script threw: the engine logs exceptions and goes on, as Unity does.</summary>
 	public virtual void Dispose()
 	{
+		string thrown = Engine.Log.Find(l => l.StartsWith("Exception: "));
 		mServer?.Dispose();
 		Engine.Reset();
 		try { Directory.Delete(SaveFolder, true); } catch (IOException) { }
+		Assert.Null(thrown);
 	}
 }
