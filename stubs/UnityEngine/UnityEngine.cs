@@ -71,7 +71,6 @@ namespace UnityEngine
 		[NonSerialized] internal List<Component> mComponents = new List<Component>();
 		[NonSerialized] internal bool mActiveSelf = true, mInScene, mAwoken;
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -86,7 +85,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return mActiveSelf; } }
 		public bool activeInHierarchy { get { return mActiveSelf && (transform.parent == null ? mInScene : transform.parent.gameObject.activeInHierarchy); } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -152,7 +150,6 @@ namespace UnityEngine
 		}
 		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return Engine.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 	}
 
 	public class Component : Object
@@ -194,7 +191,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		[NonSerialized] internal bool mAwoken, mStarted;
-		[NonSerialized] internal List<IEnumerator> mCoroutines = new List<IEnumerator>();
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -203,23 +199,10 @@ namespace UnityEngine
 			Engine.Resume(co);
 			return co;
 		}
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Engine.Find(this, methodName, null).Invoke(this, null)); }
-		public void StopCoroutine(string methodName) { Engine.sCoroutines.RemoveAll(c => c.owner == this && c.routine.GetType().Name.Contains("<" + methodName + ">")); }
-		public void StopAllCoroutines() { Engine.sCoroutines.RemoveAll(c => c.owner == this); }
 		public void Invoke(string methodName, float time)
 		{
-			Engine.sTimers.Add(new Engine.Timer { at = Time.time + time, owner = this, method = methodName, run = () => Engine.Call(this, methodName, null, false) });
+			Engine.sTimers.Add(new Engine.Timer { at = Time.time + time, owner = this, run = () => Engine.Call(this, methodName, null, false) });
 		}
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Engine.Timer t = new Engine.Timer { at = Time.time + time, owner = this, method = methodName };
-			t.run = () => { Engine.Call(this, methodName, null, false); t.at = Time.time + repeatRate; Engine.sTimers.Add(t); };
-			Engine.sTimers.Add(t);
-		}
-		public void CancelInvoke() { Engine.sTimers.RemoveAll(t => t.owner == this); }
-		public void CancelInvoke(string methodName) { Engine.sTimers.RemoveAll(t => t.owner == this && t.method == methodName); }
-		public bool IsInvoking(string methodName) { return Engine.sTimers.Any(t => t.owner == this && t.method == methodName); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Coroutine : YieldInstruction
@@ -237,7 +220,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1 : 0; } }
 	}
 
 	/// <summary>
@@ -245,7 +227,7 @@ namespace UnityEngine
 	/// </summary>
 	public static class Engine
 	{
-		internal class Timer { public float at; public MonoBehaviour owner; public string method; public Action run; }
+		internal class Timer { public float at; public MonoBehaviour owner; public Action run; }
 
 		internal static List<GameObject> sObjects = new List<GameObject>();
 		internal static List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
@@ -277,7 +259,6 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = dt;
 			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.realtimeSinceStartup += dt;
 			Action[] posted;
 			lock (sPosted) { posted = sPosted.ToArray(); sPosted.Clear(); }
 			foreach (Action a in posted) a();
@@ -313,7 +294,7 @@ namespace UnityEngine
 			sObjects.Clear(); sBehaviours.Clear(); sCoroutines.Clear(); sTimers.Clear(); sDestroyQueue.Clear();
 			lock (sPosted) sPosted.Clear();
 			Log.Clear(); LoadedLevels.Clear(); OpenedURLs.Clear(); Vibrations = 0; FrameCount = 0;
-			Time.time = 0; Time.timeScale = 1; Time.deltaTime = 0; Time.realtimeSinceStartup = 0;
+			Time.time = 0; Time.timeScale = 1; Time.deltaTime = 0;
 			Resources.sAssets.Clear();
 			Input.touches.Clear(); Input.keys.Clear();
 			BuildingPrefabs = false;
@@ -331,7 +312,6 @@ namespace UnityEngine
 			{
 				case float at: return at <= Time.time;
 				case AsyncOperation op: return op.isDone;
-				case Coroutine inner: return !sCoroutines.Contains(inner);
 				default: return true;
 			}
 		}
@@ -474,7 +454,7 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
 		{
-			GameObject g = new GameObject(src.name) { tag = src.tag, layer = src.layer, mActiveSelf = src.mActiveSelf };
+			GameObject g = new GameObject(src.name) { tag = src.tag, mActiveSelf = src.mActiveSelf };
 			map[src] = g;
 			Transform st = src.transform, t = g.transform;
 			map[st] = t;
@@ -571,7 +551,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Transform root { get { return mParent == null ? this : mParent.root; } }
 		public int childCount { get { return mChildren.Count; } }
 		public Transform GetChild(int index) { return mChildren[index]; }
 		public IEnumerator GetEnumerator() { return mChildren.ToList().GetEnumerator(); }
@@ -611,9 +590,6 @@ namespace UnityEngine
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { mLocalRotation = Quaternion.Euler(value); } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p)
@@ -621,10 +597,6 @@ namespace UnityEngine
 			Vector3 d = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
 			return new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
 		}
-		public void Translate(Vector3 v) { position += rotation * v; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 euler) { mLocalRotation = mLocalRotation * Quaternion.Euler(euler); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 	}
 
 	public struct Vector3
@@ -635,10 +607,6 @@ namespace UnityEngine
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-		public static Vector3 down { get { return new Vector3(0, -1, 0); } }
-		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-		public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
-		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -647,8 +615,6 @@ namespace UnityEngine
 		public void Normalize() { this = normalized; }
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -668,7 +634,6 @@ namespace UnityEngine
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
-		public static Vector2 zero { get { return new Vector2(0, 0); } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
@@ -733,8 +698,6 @@ namespace UnityEngine
 		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
-		public static Color red { get { return new Color(1, 0, 0, 1); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
 		public static bool operator !=(Color x, Color y) { return !(x == y); }
 		public override bool Equals(object o) { return o is Color c && this == c; }
@@ -762,14 +725,8 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0, 1); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 	}
 
 	public static class Random
@@ -778,7 +735,6 @@ namespace UnityEngine
 		public static System.Random Source = new System.Random();
 		public static int Range(int min, int max) { return max <= min ? min : Source.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)Source.NextDouble() * (max - min); }
-		public static float value { get { return (float)Source.NextDouble(); } }
 	}
 
 	public static class Debug
@@ -790,18 +746,15 @@ namespace UnityEngine
 			if (Engine.Echo) Console.WriteLine(line);
 		}
 		public static void Log(object message) { Write("", message); }
-		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogException(Exception exception) { Write("Exception: ", exception); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
 	public static class Time
 	{
-		public static float deltaTime, time, unscaledDeltaTime, realtimeSinceStartup;
+		public static float deltaTime, time, unscaledDeltaTime;
 		public static float timeScale = 1;
 		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float fixedDeltaTime { get { return deltaTime; } }
 		public static int frameCount { get { return Engine.FrameCount; } }
 	}
 
@@ -824,7 +777,6 @@ namespace UnityEngine
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android }
@@ -845,9 +797,7 @@ namespace UnityEngine
 			}
 		}
 		public static int targetFrameRate;
-		public static int loadedLevel { get { return Engine.LoadedLevels.LastOrDefault(); } }
-		public static bool isQuit;
-		public static void Quit() { isQuit = true; Debug.Log("Application.Quit"); }
+		public static void Quit() { Debug.Log("Application.Quit"); }
 		public static void OpenURL(string url) { Engine.OpenedURLs.Add(url); Debug.Log("Application.OpenURL " + url); }
 		public static void LoadLevel(int index) { Engine.LoadedLevels.Add(index); Debug.Log("Application.LoadLevel " + index); }
 		public static AsyncOperation LoadLevelAsync(int index) { LoadLevel(index); return new AsyncOperation { isDone = true }; }
@@ -895,14 +845,9 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue; }
-		public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", System.Globalization.CultureInfo.InvariantCulture); }
-		public static float GetFloat(string key) { return Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : 0; }
 		public static void SetString(string key, string value) { Values[key] = value; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static void Save()
 		{
 			File.WriteAllLines(FilePath, Values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
@@ -988,7 +933,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		Material mMaterial;
 		public Material material { get { return mMaterial ?? (mMaterial = new Material((Shader)null)); } set { mMaterial = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 	public class MeshRenderer : Renderer { }
 
@@ -1005,9 +949,7 @@ namespace UnityEngine
 	{
 		/// <summary>Kept as told: physics is not simulated here.</summary>
 		public Vector3 velocity;
-		public bool isKinematic, useGravity;
 		public void AddRelativeForce(Vector3 force) { velocity += transform.rotation * force; }
-		public void AddForce(Vector3 force) { velocity += force; }
 	}
 
 	public struct ContactPoint
@@ -1021,7 +963,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public ContactPoint[] contacts = new ContactPoint[0];
-		public Vector3 relativeVelocity;
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
@@ -1038,8 +979,8 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1;
-		public bool loop, mute, playOnAwake;
+		public float volume = 1;
+		public bool loop;
 		[NonSerialized] bool mPlaying;
 		/// <summary>Every clip this source played, in order.</summary>
 		[NonSerialized] public List<AudioClip> Played = new List<AudioClip>();
@@ -1048,7 +989,6 @@ namespace UnityEngine
 		public void Stop() { mPlaying = false; }
 		public void Pause() { mPlaying = false; }
 		public void PlayOneShot(AudioClip c) { if (c != null) Played.Add(c); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { PlayOneShot(c); }
 	}
 }
 
