@@ -108,7 +108,8 @@ public abstract class GameTest : IDisposable
 	/// <summary>Every test also checks that no script threw: the engine logs exceptions and goes on, as Unity does.</summary>
 	public virtual void Dispose()
 	{
-		string thrown = Engine.Log.Find(l => l.StartsWith("Exception: "));
+		string thrown;
+		lock (Engine.Log) thrown = Engine.Log.Find(l => l.StartsWith("Exception: "));
 		mServer?.Dispose();
 		Engine.Reset();
 		try { Directory.Delete(SaveFolder, true); } catch (IOException) { }
