@@ -211,6 +211,7 @@ public class TWSocket : MonoBehaviour {
 		{
 			// Only the result is reported, through DoConnect and then Update as ConnectSocket;
 			// nothing is sent here.
+			miMsgState = (int)MCState.SOCK_CONNECT;
 			mClient.BeginConnect(strIP, (int)iPort, new AsyncCallback(DoConnect), mClient);
 		}
 	}
@@ -480,7 +481,6 @@ public class TWSocket : MonoBehaviour {
 			Debug.Log("Exception");
 		}
 		// Set on success and failure alike, so Update always reports ConnectSocket with mbConnect.
-		miMsgState = (int)MCState.SOCK_CONNECT;
 		mbSendMsg = true;
 	}
 	

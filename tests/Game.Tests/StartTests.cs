@@ -104,11 +104,12 @@ public class StartTests : GameTest
 	public void Rankings_load_again_after_the_server_closed_an_idle_line()
 	{
 		ToMainMenu();
-		EventObj.Instance.onConnect = null;
+		bool connected = false;
+		EventObj.Instance.onConnect = () => connected = true;
 		EventObj.Instance.Connect();
-		Assert.True(Scene.StepUntil(() => Server.OpenConnections == 1));
+		Assert.True(Scene.StepUntil(() => connected));
 		Server.Stop();
-		Scene.Run(0.2f);
+		Assert.True(Scene.StepUntil(() => !EventObj.Instance.IsConnected()));
 		Server.Start();
 
 		Click("01_main_ranking_total");
