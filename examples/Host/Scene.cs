@@ -1,6 +1,7 @@
-// The host's part of Unity's scene data: the main scene's root objects and the prefabs that the
-// run to the main menu passes through, each made of only the components and named children that
-// its scripts look up. No art: sprites and labels start blank.
+// The host's part of Unity's scene data: the build's scenes (splash, logo, main scene) and every
+// prefab that the scripts load (the menus' here, the popups' in MenuPrefabs, the shops' in
+// ShopPrefabs, the round's in GamePrefabs), each made of only the components and named children
+// that its scripts look up. No art: sprites and labels start blank.
 using System;
 using System.Linq;
 using System.Text;
@@ -10,11 +11,12 @@ public static class Scene
 {
 	public static GameObject GameController;
 
-	/// <summary>A named object under parent with the given components.</summary>
+	/// <summary>A named object at the origin of parent, with the given components.</summary>
 	public static GameObject N(GameObject parent, string name, params Type[] types)
 	{
 		GameObject go = new GameObject(name);
 		if (parent != null) go.transform.parent = parent.transform;
+		go.transform.localPosition = Vector3.zero;
 		foreach (Type t in types) go.AddComponent(t);
 		return go;
 	}
@@ -43,8 +45,8 @@ public static class Scene
 		return go;
 	}
 
-	/// <summary>Resets the engine and loads the main scene with the prefabs of the run to the main menu.</summary>
-	public static void Load()
+	/// <summary>Resets the engine, hands it every prefab and the build's scenes, and loads the scene of that index (the main scene unless told).</summary>
+	public static void Load(int level = 2)
 	{
 		Engine.Reset();
 		Engine.BuildingPrefabs = true;
@@ -53,7 +55,21 @@ public static class Scene
 		TopPanel();
 		MainPanel();
 		HelpPanel();
+		MenuPrefabs.Build();
+		GamePrefabs.All();
+		Engine.BuildingPrefabs = false;
+		Engine.Scenes = new Func<GameObject[]>[]
+		{
+			() => new[] { N(null, "splash", typeof(ralratia_splash_script)) },
+			() => new[] { N(null, "logo", typeof(lormelin_slash_script)) },
+			MainScene,
+		};
+		Engine.LoadScene(level);
+	}
 
+	/// <summary>The main scene's root objects: GameManager and the objects the scripts find before any prefab.</summary>
+	static GameObject[] MainScene()
+	{
 		GameController = N(null, "GameController", typeof(GameManager));
 		GameController.tag = "GameController";
 		GameObject native = N(null, "nativeManager", typeof(_nativeManager));
@@ -64,8 +80,7 @@ public static class Scene
 		cm.audio_music2 = N(sound, "music2", typeof(AudioSource)).GetComponent<AudioSource>();
 		cm.audio_loop = N(sound, "loop", typeof(AudioSource)).GetComponent<AudioSource>();
 		cm.audio_oneshot = N(sound, "oneshot", typeof(AudioSource)).GetComponent<AudioSource>();
-		Engine.BuildingPrefabs = false;
-		Engine.Load(GameController, native, sound, NetworkAlert());
+		return new[] { GameController, native, sound, NetworkAlert() };
 	}
 
 	static GameObject NetworkAlert()
@@ -191,18 +206,32 @@ public static class Scene
 		return true;
 	}
 
-	/// <summary>What the screen under root shows: texts, sprite names and slider values of its active objects.</summary>
+	/// <summary>What the screen under root shows: texts, sprite names and slider values of its active objects, and the clips of its sounds.</summary>
 	public static string Show(GameObject root)
 	{
 		StringBuilder sb = new StringBuilder();
 		foreach (Transform t in root.GetComponentsInChildren<Transform>())
 		{
 			GameObject g = t.gameObject;
-			if (t.position.x >= 500) continue;
+			if (!OnScreen(g)) continue;
 			string v = g.GetComponent<tk2dTextMesh>()?.text ?? g.GetComponent<UILabel>()?.text ?? g.GetComponent<UISprite>()?.spriteName
-				?? g.GetComponent<tk2dBaseSprite>()?.CurrentSpriteName ?? g.GetComponent<UISlider>()?.sliderValue.ToString("0.00");
+				?? g.GetComponent<tk2dBaseSprite>()?.CurrentSpriteName ?? g.GetComponent<UISlider>()?.sliderValue.ToString("0.00") ?? Sound(g.GetComponent<AudioSource>());
 			if (!string.IsNullOrEmpty(v) && (g.GetComponent<Renderer>() == null || g.GetComponent<Renderer>().enabled)) sb.AppendLine("  " + g.name + ": " + v.Replace("\0", "").Trim());
 		}
 		return sb.ToString();
+	}
+
+	/// <summary>Whether the object is on the screen: hidden panels sit at x = 1000.</summary>
+	public static bool OnScreen(GameObject g)
+	{
+		return Math.Abs(g.transform.position.x) < 500;
+	}
+
+	/// <summary>The clip a sound source plays (with its volume), else the last one it played once.</summary>
+	static string Sound(AudioSource a)
+	{
+		if (a == null) return null;
+		if (a.isPlaying) return "playing " + a.clip.name + " at volume " + a.volume.ToString("0.00");
+		return a.Played.Count > 0 ? "played " + a.Played.Last().name : null;
 	}
 }

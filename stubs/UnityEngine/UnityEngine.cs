@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.dll): an object tree with names, tags and active flags,
 // components, messages, stepped frames, coroutines, Invoke, Time, PlayerPrefs in a file, Resources
-// from what the host hands in and from the Resources/ folder. No renderer, no physics, no sound output:
+// from what the host hands in and from the Resources/ folder, scene loads from the host's table. No renderer, no physics, no sound output:
 // renderers, sounds and bodies keep what they were told so a run can read it.
 using System;
 using System.Collections;
@@ -45,12 +45,16 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { if (!IsNull(obj)) Engine.sDestroyQueue.Add(obj); }
 		public static void Destroy(Object obj, float t) { Engine.sTimers.Add(new Engine.Timer { at = Time.time + t, run = () => Destroy(obj) }); }
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object obj) { }
+		public static void DontDestroyOnLoad(Object obj) { (obj as GameObject ?? ((Component)obj).gameObject).mKeepOnLoad = true; }
 		public static Object FindObjectOfType(Type type)
 		{
 			foreach (GameObject go in Engine.SceneObjects())
 				if (go.activeInHierarchy) { Component c = go.GetComponent(type); if (c != null) return c; }
 			return null;
+		}
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			return Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.mComponents.Where(c => !c.mDestroyed && type.IsInstanceOfType(c))).ToArray();
 		}
 	}
 
@@ -69,7 +73,7 @@ namespace UnityEngine
 	public class GameObject : Object
 	{
 		[NonSerialized] internal List<Component> mComponents = new List<Component>();
-		[NonSerialized] internal bool mActiveSelf = true, mInScene, mAwoken;
+		[NonSerialized] internal bool mActiveSelf = true, mInScene, mAwoken, mKeepOnLoad;
 		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
@@ -219,6 +223,7 @@ namespace UnityEngine
 	}
 	public class AsyncOperation : YieldInstruction
 	{
+		internal int level;
 		public bool isDone { get; internal set; }
 	}
 
@@ -242,6 +247,9 @@ namespace UnityEngine
 		public static List<string> Log = new List<string>();
 		/// <summary>Scenes asked for by Application.LoadLevel/LoadLevelAsync.</summary>
 		public static List<int> LoadedLevels = new List<int>();
+		/// <summary>The build's scenes, handed in by the host: each builds its root objects as data.</summary>
+		public static Func<GameObject[]>[] Scenes = new Func<GameObject[]>[0];
+		internal static AsyncOperation sLevelLoad;
 		/// <summary>URLs given to Application.OpenURL.</summary>
 		public static List<string> OpenedURLs = new List<string>();
 		public static int Vibrations;
@@ -276,6 +284,27 @@ namespace UnityEngine
 			foreach (Coroutine co in sCoroutines.ToArray()) if (sCoroutines.Contains(co) && Ready(co)) Resume(co);
 			foreach (MonoBehaviour mb in list) if (Live(mb) && mb.mStarted) Call(mb, "LateUpdate", null, false);
 			FlushDestroyed();
+			// As in Unity, a scene asked for during the frame is loaded at its end.
+			if (sLevelLoad != null && !sLevelLoad.isDone)
+			{
+				LoadScene(sLevelLoad.level);
+				sLevelLoad.isDone = true;
+			}
+		}
+
+		/// <summary>Loads the build's scene of that index: the objects of the scene before are destroyed (but those kept by DontDestroyOnLoad), the new scene's are woken.</summary>
+		public static void LoadScene(int index)
+		{
+			if (index < 0 || index >= Scenes.Length)
+			{
+				Debug.LogError("Scene " + index + " couldn't be loaded because it has not been added to the build settings");
+				return;
+			}
+			foreach (GameObject root in SceneObjects().Where(g => g.transform.parent == null && !g.mKeepOnLoad).ToList()) DestroyNow(root);
+			BuildingPrefabs = true;
+			GameObject[] roots = Scenes[index]();
+			BuildingPrefabs = false;
+			Load(roots);
 		}
 
 		/// <summary>Loads objects built as data into the scene, as a scene load does: each is woken.</summary>
@@ -294,6 +323,7 @@ namespace UnityEngine
 			sObjects.Clear(); sBehaviours.Clear(); sCoroutines.Clear(); sTimers.Clear(); sDestroyQueue.Clear();
 			lock (sPosted) sPosted.Clear();
 			Log.Clear(); LoadedLevels.Clear(); OpenedURLs.Clear(); Vibrations = 0; FrameCount = 0;
+			Scenes = new Func<GameObject[]>[0]; sLevelLoad = null;
 			Time.time = 0; Time.timeScale = 1; Time.deltaTime = 0;
 			Resources.sAssets.Clear();
 			Input.touches.Clear(); Input.keys.Clear();
@@ -799,8 +829,14 @@ namespace UnityEngine
 		public static int targetFrameRate;
 		public static void Quit() { Debug.Log("Application.Quit"); }
 		public static void OpenURL(string url) { Engine.OpenedURLs.Add(url); Debug.Log("Application.OpenURL " + url); }
-		public static void LoadLevel(int index) { Engine.LoadedLevels.Add(index); Debug.Log("Application.LoadLevel " + index); }
-		public static AsyncOperation LoadLevelAsync(int index) { LoadLevel(index); return new AsyncOperation { isDone = true }; }
+		/// <summary>The scene of that index in the host's table is loaded at the end of the frame.</summary>
+		public static void LoadLevel(int index) { LoadLevelAsync(index); }
+		public static AsyncOperation LoadLevelAsync(int index)
+		{
+			Engine.LoadedLevels.Add(index);
+			Debug.Log("Application.LoadLevel " + index);
+			return Engine.sLevelLoad = new AsyncOperation { level = index };
+		}
 	}
 
 	public static class Screen

@@ -53,13 +53,7 @@ public abstract class GameTest : IDisposable
 		}
 		PlayerPrefs.Reload();
 		Scene.Load();
-		Engine.BuildingPrefabs = true;
-		Prefabs();
-		Engine.BuildingPrefabs = false;
 	}
-
-	/// <summary>The prefabs a test's screens need beyond the host's (built as data, before the first frame).</summary>
-	protected virtual void Prefabs() { }
 
 	/// <summary>Boots to the title; a saved user id skips the nickname panel.</summary>
 	protected void Boot()
@@ -88,9 +82,7 @@ public abstract class GameTest : IDisposable
 	/// <summary>A tap on a tk2d button, or on an NGUI button.</summary>
 	protected static void Click(string name)
 	{
-		GameObject go = Find(name);
-		if (go.GetComponent<tk2dButton>() != null) go.GetComponent<tk2dButton>().Click();
-		else go.GetComponent<UIButtonMessage>().Click();
+		Assert.True(Commands.Tap(Find(name)), name + " has no button");
 	}
 
 	protected static string Text(string name)

@@ -6,25 +6,25 @@ using Xunit;
 /// <summary>Jobs 2, 4, 6, 7, 20, 21 and 22: splash scenes, main menu, options, help, review, fame and gift popups.</summary>
 public class MenuTests : GameTest
 {
-	protected override void Prefabs() { MenuPrefabs.Build(); }
-
 	static float X(string name) { return Find(name).transform.localPosition.x; }
 
 	static bool Shown(string name) { return Find(name).GetComponent<Renderer>().enabled; }
 
 	[Fact]
-	public void Splash_scenes_load_the_title_scene_then_scene_two()
+	public void Splash_scenes_lead_through_the_logo_to_the_title()
 	{
-		Engine.Reset();
-		new GameObject("splash").AddComponent<ralratia_splash_script>();
+		SaveLoad.instance.userId = 5;
+		Scene.Load(0);
 		Scene.Run(1.4f);
+		Assert.NotNull(GameObject.Find("splash"));
 		Assert.Empty(Engine.LoadedLevels);
-		Scene.Run(0.2f);
-		Assert.Equal(new[] { (int)GAME_STATE.TITLE }, Engine.LoadedLevels);
-
-		new GameObject("logo").AddComponent<lormelin_slash_script>();
+		Assert.True(Scene.StepUntil(() => GameObject.Find("splash") == null));
+		Assert.NotNull(GameObject.Find("logo"));
 		Engine.Step();
-		Assert.Equal(new[] { 1, 2 }, Engine.LoadedLevels);
+		Assert.Equal(new[] { (int)GAME_STATE.TITLE, 2 }, Engine.LoadedLevels);
+		Assert.Null(GameObject.Find("logo"));
+		Boot();
+		Assert.NotNull(GameObject.FindWithTag("TITLE_PANEL"));
 	}
 
 	[Fact]
@@ -272,8 +272,6 @@ public class MenuTests : GameTest
 /// <summary>Job 7, in play: the how-to help of a first round (rounds from GamePrefabs).</summary>
 public class HowToHelpTests : GameTest
 {
-	protected override void Prefabs() { GamePrefabs.All(); }
-
 	void StartRound()
 	{
 		ToMainMenu();

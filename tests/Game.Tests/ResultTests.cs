@@ -7,18 +7,9 @@ using Object = UnityEngine.Object;
 /// <summary>Job 19: the round's result (score, best score, experience, level-up, rank server reports), the tip and the way back.</summary>
 public class ResultTests : GameTest
 {
-	protected override void Prefabs() { GamePrefabs.All(); }
-
 	static SaveLoad Save { get { return SaveLoad.instance; } }
 	static GameManager Manager { get { return Scene.GameController.GetComponent<GameManager>(); } }
 	static float X(string name) { return Find(name).transform.localPosition.x; }
-
-	static void Touch(TouchPhase phase)
-	{
-		Input.touches.Add(new Touch { phase = phase, position = new Vector2(300, 300) });
-		Engine.Step();
-		Input.touches.Clear();
-	}
 
 	/// <summary>From the main menu through the item panel (and the how-to help of a first round) into play, the ball served.</summary>
 	static void StartRound(bool first)
@@ -33,8 +24,8 @@ public class ResultTests : GameTest
 			Click("02_howto_close");
 		}
 		Assert.True(Scene.StepUntil(() => BaseGame.game_state == GAME_STATE.GAME && BaseGame.boardcontrol.ballList[0].Get_ActiveLink()));
-		Touch(TouchPhase.Began);
-		Touch(TouchPhase.Ended);
+		Commands.Touch(TouchPhase.Began, 300);
+		Commands.Touch(TouchPhase.Ended, 300);
 	}
 
 	/// <summary>The ball breaks n one-hit blocks in a row; then the paddle catches the coins they dropped.</summary>
@@ -43,11 +34,11 @@ public class ResultTests : GameTest
 		Collider ball = Find("ball_1").GetComponent<Collider>();
 		foreach (PlayingTile t in BoardControl.PlayingTiles.Where(t => t.blockScript.Get_Active() && t.blockScript.MyType == BLOCK_KIND.ONEBLOCK).Take(n).ToList())
 		{
-			t.Tile.SendMessage("OnCollisionEnter", new Collision { collider = ball });
+			Commands.Collide(t.Tile.GetComponent<Collider>(), ball, true);
 			Engine.Step();
 		}
 		foreach (item_script coin in Find("00_board").GetComponentsInChildren<item_script>().Where(i => i.itemtype == ITEM_KIND.COIN || i.itemtype == ITEM_KIND.COIN_DIA))
-			coin.SendMessage("OnTriggerEnter", Find("mover_bar").GetComponent<Collider>());
+			Commands.Collide(coin.GetComponent<Collider>(), Find("mover_bar").GetComponent<Collider>(), true);
 	}
 
 	[Fact]

@@ -15,11 +15,11 @@ public partial class RoundTests
 		return Items.Last();
 	}
 
-	static void Catch(ITEM_KIND kind) { Drop(kind).SendMessage("OnTriggerEnter", Col("mover_bar")); }
+	static void Catch(ITEM_KIND kind) { Commands.Collide(Drop(kind).GetComponent<Collider>(), Col("mover_bar"), true); }
 
-	static void Trigger(PlayingTile t, string by) { t.Tile.SendMessage("OnTriggerEnter", Col(by)); }
+	static void Trigger(PlayingTile t, string by) { Commands.Collide(t.Tile.GetComponent<Collider>(), Col(by), true); }
 
-	static void LoseBall(int i = 1) { Find("ball_" + i).SendMessage("OnCollisionEnter", new Collision { collider = Col("wall_bottom") }); }
+	static void LoseBall(int i = 1) { Commands.Collide(Col("ball_" + i), Col("wall_bottom"), true); }
 
 	[Fact]
 	public void Caught_items_do_what_the_board_says()
@@ -30,7 +30,7 @@ public partial class RoundTests
 		ITEM_KIND kind = (ITEM_KIND)BoardControl.m_itemType[(int)(preset.Tile.transform.position.x + 300) / 50, 6];
 		Hit(preset);
 		Assert.Equal(kind, Items.Last().itemtype);
-		Items.Last().SendMessage("OnTriggerEnter", Col("wall_bottom"));
+		Commands.Collide(Items.Last().GetComponent<Collider>(), Col("wall_bottom"), true);
 		Engine.Step();
 		Assert.DoesNotContain(Items, i => i.itemtype == kind);
 
@@ -54,8 +54,7 @@ public partial class RoundTests
 		Assert.Equal(y + 18, bullet.transform.position.y);
 		PlayingTile target = Wave.First(t => t.blockScript.MyType == BLOCK_KIND.RED);
 		int score = BaseGame.playscore;
-		target.Tile.SendMessage("OnTriggerEnter", bullet.GetComponent<Collider>());
-		bullet.SendMessage("OnTriggerEnter", target.Tile.GetComponent<Collider>());
+		Commands.Collide(target.Tile.GetComponent<Collider>(), bullet.GetComponent<Collider>(), true);
 		Assert.False(target.blockScript.Get_Active());
 		Assert.True(BaseGame.playscore > score);
 		Assert.False(bullet.Get_Active());
@@ -66,10 +65,10 @@ public partial class RoundTests
 		Catch(ITEM_KIND.MAGNETIC);
 		Assert.True(Col("mover_magnetcollider").enabled);
 		item_script coin = Drop(ITEM_KIND.COIN, 200);
-		coin.SendMessage("OnTriggerEnter", Col("mover_magnetcollider"));
+		Commands.Collide(coin.GetComponent<Collider>(), Col("mover_magnetcollider"), true);
 		Scene.Run(1);
 		Assert.True(Vector3.Distance(coin.transform.position, bar_script.obj_player.position) < 1);
-		coin.SendMessage("OnTriggerEnter", Col("mover_bar"));
+		Commands.Collide(coin.GetComponent<Collider>(), Col("mover_bar"), true);
 		Assert.Equal(1, BaseGame.playgold);
 		Scene.Run(6.5f);
 		Assert.False(Col("mover_magnetcollider").enabled);
@@ -186,7 +185,7 @@ public partial class RoundTests
 		Assert.True(Scene.StepUntil(() =>
 		{
 			PlayingTile top = next.OrderByDescending(t => t.Tile.transform.position.y).First();
-			if (top.Tile.transform.position.y < line.transform.position.y) line.SendMessage("OnTriggerExit", top.Tile.GetComponent<Collider>());
+			if (top.Tile.transform.position.y < line.transform.position.y) Commands.Collide(top.Tile.GetComponent<Collider>(), line.GetComponent<Collider>(), false);
 			return BaseGame.boardcontrol.tile_movestate == TILE_SPEED_STATE.STOP;
 		}));
 	}

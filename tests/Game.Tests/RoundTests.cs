@@ -6,8 +6,6 @@ using Xunit;
 /// <summary>Jobs 14 to 16: the item panel, a round's start from the level data, and play.</summary>
 public partial class RoundTests : GameTest
 {
-	protected override void Prefabs() { GamePrefabs.All(); }
-
 	protected static GameManager Manager { get { return Scene.GameController.GetComponent<GameManager>(); } }
 	protected static Collider Col(string name) { return Find(name).GetComponent<Collider>(); }
 	protected static List<PlayingTile> Wave
@@ -17,13 +15,7 @@ public partial class RoundTests : GameTest
 	/// <summary>Combo n (n of 2 or more) adds n * 20, and 5 more for the starting pet.</summary>
 	protected static int Combos(int from, int to) { return Enumerable.Range(from, to - from + 1).Sum(n => n * 20 + 5); }
 	/// <summary>A collision of the ball (or another body) with a block, as the engine raises it.</summary>
-	protected static void Hit(PlayingTile t, string by = "ball_1") { t.Tile.SendMessage("OnCollisionEnter", new Collision { collider = Col(by) }); }
-	protected static void Touch(TouchPhase phase, float x)
-	{
-		Input.touches.Add(new Touch { phase = phase, position = new Vector2(x, 300) });
-		Engine.Step();
-		Input.touches.Clear();
-	}
+	protected static void Hit(PlayingTile t, string by = "ball_1") { Commands.Collide(t.Tile.GetComponent<Collider>(), Col(by), true); }
 
 	protected void ToItemPanel()
 	{
@@ -48,8 +40,8 @@ public partial class RoundTests : GameTest
 
 	protected static void Serve()
 	{
-		Touch(TouchPhase.Began, 300);
-		Touch(TouchPhase.Ended, 300);
+		Commands.Touch(TouchPhase.Began, 300);
+		Commands.Touch(TouchPhase.Ended, 300);
 	}
 
 	[Fact]
@@ -190,16 +182,16 @@ public partial class RoundTests : GameTest
 	{
 		StartRound();
 		Transform bar = bar_script.obj_player;
-		Touch(TouchPhase.Began, 300);
-		Touch(TouchPhase.Moved, 400);
+		Commands.Touch(TouchPhase.Began, 300);
+		Commands.Touch(TouchPhase.Moved, 400);
 		Assert.Equal(100, bar.position.x, 1);
-		Touch(TouchPhase.Moved, 1000);
+		Commands.Touch(TouchPhase.Moved, 1000);
 		Assert.Equal(270, bar.position.x);
 		float idle = BaseGame.gamecontrol.elapsedTime;
 		Scene.Run(1);
 		Assert.False(BaseGame.isplay_time);
 		Assert.Equal(idle, BaseGame.gamecontrol.elapsedTime);
-		Touch(TouchPhase.Ended, 1000);
+		Commands.Touch(TouchPhase.Ended, 1000);
 		ball_script ball = BaseGame.boardcontrol.ballList[0];
 		Assert.False(ball.Get_ActiveLink());
 		Assert.NotEqual(Vector3.zero, ball.Get_Velocity());
@@ -209,9 +201,9 @@ public partial class RoundTests : GameTest
 		// The buttons (option_control 0): a press right of centre moves right until released.
 		SaveLoad.instance.option_control = 0;
 		Find("BaseTouch").SendMessage("Init_Touch");
-		Touch(TouchPhase.Began, 100);
+		Commands.Touch(TouchPhase.Began, 100);
 		Scene.Run(0.5f);
-		Touch(TouchPhase.Ended, 100);
+		Commands.Touch(TouchPhase.Ended, 100);
 		float x = bar.position.x;
 		Assert.InRange(270 - x, 6 * 29, 6 * 33);
 		Assert.Equal(0, (270 - x) % 6, 2);
@@ -288,7 +280,7 @@ public partial class RoundTests : GameTest
 		Assert.True(Scene.StepUntil(() =>
 		{
 			PlayingTile top = next.OrderByDescending(t => t.Tile.transform.position.y).First();
-			if (top.Tile.transform.position.y < line.transform.position.y) line.SendMessage("OnTriggerExit", top.Tile.GetComponent<Collider>());
+			if (top.Tile.transform.position.y < line.transform.position.y) Commands.Collide(top.Tile.GetComponent<Collider>(), line.GetComponent<Collider>(), false);
 			return BaseGame.boardcontrol.tile_movestate == TILE_SPEED_STATE.STOP;
 		}));
 		Assert.InRange(next.Max(t => t.Tile.transform.position.y), 400, 420);
@@ -302,10 +294,10 @@ public partial class RoundTests : GameTest
 		Serve();
 		BaseGame.boardcontrol.Add_MyBall(ADDBALL_TYPE.ITEM);
 		float elapsed = BaseGame.gamecontrol.elapsedTime;
-		Find("ball_2").SendMessage("OnCollisionEnter", new Collision { collider = Col("wall_bottom") });
+		Commands.Collide(Col("ball_2"), Col("wall_bottom"), true);
 		Assert.Equal(1, BaseGame.boardcontrol.ball_currentcount);
 		Assert.Equal(elapsed, BaseGame.gamecontrol.elapsedTime);
-		Find("ball_1").SendMessage("OnCollisionEnter", new Collision { collider = Col("wall_bottom") });
+		Commands.Collide(Col("ball_1"), Col("wall_bottom"), true);
 		Assert.Equal(elapsed + 10, BaseGame.gamecontrol.elapsedTime, 2);
 		Assert.Equal(GAME_STATE.GAME, BaseGame.game_state);
 		Assert.True(BaseGame.boardcontrol.ballList[0].Get_ActiveLink());

@@ -6,9 +6,6 @@ using Xunit;
 /// <summary>Jobs 8 to 13: the shops (rubies, coins, lives, characters, pets) and the treasure boxes.</summary>
 public class ShopTests : GameTest
 {
-	/// <summary>The shops' prefabs, and the round's for the item panel that opens the no-lives panel.</summary>
-	protected override void Prefabs() { GamePrefabs.All(); }
-
 	static SaveLoad Save { get { return SaveLoad.instance; } }
 
 	/// <summary>Draws that UnityEngine.Random gives in order (then the low bound), for the shops' lotteries.</summary>

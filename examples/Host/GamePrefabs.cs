@@ -148,7 +148,9 @@ public static class GamePrefabs
 		Many(p, typeof(BoxCollider), "wall_bottom", "wall_left", "wall_right");
 		N(p, "wall_top", typeof(BoxCollider)).transform.localPosition = new Vector3(0, 640, 0);
 		N(p, "00_warning_wall", typeof(tk2dSprite), typeof(WarningWall));
-		N(p, "line_speedstop", typeof(BoxCollider), typeof(speed_line)).transform.localPosition = new Vector3(0, 420, 0);
+		GameObject line = N(p, "line_speedstop", typeof(BoxCollider), typeof(speed_line));
+		line.transform.localPosition = new Vector3(0, 420, 0);
+		line.GetComponent<Collider>().isTrigger = true;
 
 		// The paddle with its body, trails, magnet, paddle gun and effects; the pet beside it.
 		GameObject mover = N(p, "00_mover");
@@ -166,6 +168,7 @@ public static class GamePrefabs
 		gun.bullet_parent = N(mover, "bullets");
 		gun.bullet_prefabs = N(null, "bullet", typeof(tk2dSprite), typeof(BoxCollider), typeof(bullet_script));
 		gun.bullet_prefabs.tag = "bullet_obj";
+		gun.bullet_prefabs.GetComponent<Collider>().isTrigger = true;
 
 		GameObject touch = N(p, "BaseTouch", typeof(touch_script));
 		Many(touch, typeof(tk2dSprite), "01_touch_btn_img", "60_button_img", "61_touch_img");
