@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine.dll): an object tree with names, tags and active flags,
 // components, messages, stepped frames, coroutines, Invoke, Time, PlayerPrefs in a file, Resources
-// from what the host hands in and from the Resources/ folder, scene loads from the host's table. No renderer, no physics, no sound output:
-// renderers, sounds and bodies keep what they were told so a run can read it.
+// from what the host hands in and from the Resources/ folder, scene loads from the host's table.
+// No renderer, no physics, no sound output: renderers, sounds and bodies keep what they were told so
+// a run can read it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -46,12 +47,7 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t) { Engine.sTimers.Add(new Engine.Timer { at = Time.time + t, run = () => Destroy(obj) }); }
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj) { (obj as GameObject ?? ((Component)obj).gameObject).mKeepOnLoad = true; }
-		public static Object FindObjectOfType(Type type)
-		{
-			foreach (GameObject go in Engine.SceneObjects())
-				if (go.activeInHierarchy) { Component c = go.GetComponent(type); if (c != null) return c; }
-			return null;
-		}
+		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			return Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.mComponents.Where(c => !c.mDestroyed && type.IsInstanceOfType(c))).ToArray();
