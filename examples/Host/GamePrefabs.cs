@@ -63,7 +63,7 @@ public static class GamePrefabs
 		{
 			foreach (string s in new[] { "ready1", "idle", "move" }) Add("pet_" + p + "_" + s);
 			Add("pet_" + p + "_ready2", 6);
-			Add("pet_" + p + "_action1", 6, "", "fire", "drop_ball");
+			Add("pet_" + p + "_action1", 6, "", p == 2 ? "drop_ball" : "fire");
 			foreach (string s in new[] { "action2", "action3", "action4" }) Add("pet_" + p + "_" + s, 6);
 		}
 		return new tk2dSpriteAnimation { clips = clips.ToArray() };

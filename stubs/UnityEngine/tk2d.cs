@@ -1,7 +1,9 @@
 // Stand-in for 2D Toolkit (tk2d): sprites, clipped sprites, animated sprites and their clip
 // libraries, text meshes and buttons. Nothing is drawn: sprites keep their sprite id and colour,
-// text meshes their text, animated sprites the clip played. A non-looping clip completes after its
-// length (frames / fps, at least one frame later); clip events are raised by the host (RaiseEvent).
+// text meshes their text, animated sprites the clip played. A clip plays at its fps in game time:
+// each frame that carries an event raises the event delegate as playback reaches it (each time
+// round for a looping clip), and a non-looping clip completes after its length (frames / fps, at
+// least one frame later).
 // A tap on a button is Click().
 using System;
 using System.Collections.Generic;
@@ -104,6 +106,10 @@ public class tk2dAnimatedSprite : tk2dSprite
 	[NonSerialized] bool playing;
 	[NonSerialized] float clipTime;
 	[NonSerialized] int playFrame;
+	// The next frame whose event is due, counted from the clip's start across its loops, and the
+	// number of plays, so that an event that plays or stops the clip ends the frames still due.
+	[NonSerialized] int eventFrame;
+	[NonSerialized] int plays;
 
 	public tk2dSpriteAnimationClip CurrentClip
 	{
@@ -125,6 +131,8 @@ public class tk2dAnimatedSprite : tk2dSprite
 		playing = CurrentClip != null;
 		clipTime = 0;
 		playFrame = Time.frameCount;
+		eventFrame = 0;
+		plays++;
 	}
 
 	public void Stop() { playing = false; }
@@ -134,21 +142,23 @@ public class tk2dAnimatedSprite : tk2dSprite
 		return playing && CurrentClip != null && CurrentClip.name == name;
 	}
 
-	// For the host and tests: the clip event on frame frameNum of the clip playing, as the
-	// animation would raise it.
-	public void RaiseEvent(int frameNum)
-	{
-		tk2dSpriteAnimationClip clip = CurrentClip;
-		if (playing && clip != null && animationEventDelegate != null) animationEventDelegate(this, clip, clip.frames[frameNum], frameNum);
-	}
-
 	void Update()
 	{
 		if (!playing) return;
 		tk2dSpriteAnimationClip clip = CurrentClip;
-		if (clip == null || clip.wrapMode != tk2dSpriteAnimationClip.WrapMode.Once) return;
+		if (clip == null || clip.frames.Length == 0) return;
+		bool once = clip.wrapMode == tk2dSpriteAnimationClip.WrapMode.Once;
 		clipTime += Time.deltaTime;
-		if (Time.frameCount > playFrame && clipTime >= clip.frames.Length / clip.fps)
+		int reached = (int)(clipTime * clip.fps);
+		if (once) reached = Math.Min(reached, clip.frames.Length - 1);
+		for (int play = plays; eventFrame <= reached; eventFrame++)
+		{
+			int frameNum = eventFrame % clip.frames.Length;
+			tk2dSpriteAnimationFrame frame = clip.frames[frameNum];
+			if (animationEventDelegate != null && !string.IsNullOrEmpty(frame.eventInfo)) animationEventDelegate(this, clip, frame, frameNum);
+			if (!playing || plays != play) return;
+		}
+		if (once && Time.frameCount > playFrame && clipTime >= clip.frames.Length / clip.fps)
 		{
 			playing = false;
 			if (animationCompleteDelegate != null) animationCompleteDelegate(this, clipId);

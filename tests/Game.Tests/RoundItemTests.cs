@@ -45,10 +45,9 @@ public partial class RoundTests
 		Catch(ITEM_KIND.GUNE);
 		Assert.False(Wave.First().Tile.GetComponent<Collider>().isTrigger);
 		tk2dAnimatedSprite gun = Find("0_mover_gune").GetComponent<tk2dAnimatedSprite>();
-		Engine.Step();
 		Assert.True(gun.IsPlaying("paddle_gune_shot"));
-		gun.RaiseEvent(0);
-		bullet_script bullet = Find("bullets").GetComponentsInChildren<bullet_script>().Single(b => b.Get_Active());
+		Engine.Step();
+		bullet_script bullet = Find("bullets").GetComponentsInChildren<bullet_script>().First(b => b.Get_Active());
 		float y = bullet.transform.position.y;
 		Engine.Step();
 		Assert.Equal(y + 18, bullet.transform.position.y);
@@ -58,8 +57,7 @@ public partial class RoundTests
 		Assert.False(target.blockScript.Get_Active());
 		Assert.True(BaseGame.playscore > score);
 		Assert.False(bullet.Get_Active());
-		gun.RaiseEvent(2);
-		Assert.False(gun.GetComponent<Renderer>().enabled);
+		Assert.True(Scene.StepUntil(() => !gun.GetComponent<Renderer>().enabled));
 
 		// The magnet pulls a falling coin to the paddle; it lasts 7 seconds.
 		Catch(ITEM_KIND.MAGNETIC);
@@ -126,7 +124,7 @@ public partial class RoundTests
 		for (int swing = 0; swing < 8; swing++)
 		{
 			Assert.True(Scene.StepUntil(() => bear.IsPlaying("gune_effect_3") && collider.position == rest));
-			bear.RaiseEvent(1);
+			Assert.True(Scene.StepUntil(() => collider.position != rest));
 			Vector3 at = Find("02_gune_collider").transform.position;
 			PlayingTile hit = Wave.Single(t => t.Tile.transform.position == at);
 			Trigger(hit, "02_gune_collider");
@@ -166,10 +164,8 @@ public partial class RoundTests
 			Assert.Equal(30, BaseGame.gamecontrol.elapsedTime, 1);
 
 			// The wave panel's end starts the bear's fever; the next clear ends the event.
-			Find("00_wave_panel").GetComponent<tk2dAnimatedSprite>().RaiseEvent(1);
 			Assert.True(Scene.StepUntil(() => BaseGame.boardcontrol.Get_State() == BONUS_EFFECT.ANI3));
 			foreach (PlayingTile t in Wave) Hit(t);
-			Find("00_wave_panel").GetComponent<tk2dAnimatedSprite>().RaiseEvent(1);
 			Assert.True(Scene.StepUntil(() => BaseGame.boardcontrol.Get_State() == BONUS_EFFECT.NULL));
 			Assert.False(BaseGame.boardcontrol.bisBonusEvent);
 			Assert.Equal(30, BaseGame.gamecontrol.elapsedTime, 0);
@@ -216,7 +212,6 @@ public partial class RoundTests
 			Assert.False(pet.IsPlaying(clip));
 			Assert.True(Scene.StepUntil(() => pet.IsPlaying(clip), 30));
 			int blocks = Wave.Count, balls = BaseGame.boardcontrol.ball_currentcount;
-			if (kind != PET_KIND.MOLE) pet.RaiseEvent(1);
 			if (kind == PET_KIND.CHICK)
 			{
 				Assert.True(Scene.StepUntil(() => Col("pet_bombcollider").enabled));
@@ -224,7 +219,7 @@ public partial class RoundTests
 			}
 			else if (kind == PET_KIND.RABBIT)
 			{
-				Assert.True(Col("pet_linecollider").enabled);
+				Assert.True(Scene.StepUntil(() => Col("pet_linecollider").enabled));
 				Trigger(Wave.First(t => Mathf.Abs(t.Tile.transform.position.x - pet.transform.position.x) < 25 && t.blockScript.MyType != BLOCK_KIND.TWOBLOCK), "pet_linecollider");
 			}
 			else if (kind == PET_KIND.BIRD)
@@ -234,8 +229,7 @@ public partial class RoundTests
 			}
 			else
 			{
-				pet.RaiseEvent(2);
-				Assert.Equal(balls + 1, BaseGame.boardcontrol.ball_currentcount);
+				Assert.True(Scene.StepUntil(() => BaseGame.boardcontrol.ball_currentcount == balls + 1));
 				Trigger(Wave.First(t => t.blockScript.MyType != BLOCK_KIND.TWOBLOCK), "pet_animation");
 			}
 			Assert.Equal(blocks - 1, Wave.Count);

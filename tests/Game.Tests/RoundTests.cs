@@ -241,7 +241,7 @@ public partial class RoundTests : GameTest
 		Assert.Equal("+ 200", Text("18_combo_text"));
 		Assert.True(panel.IsPlaying("game_combo_panel1"));
 		Assert.True(panel.GetComponent<Renderer>().enabled);
-		panel.RaiseEvent(1);
+		Engine.Step(); Engine.Step();
 		Assert.False(panel.GetComponent<Renderer>().enabled);
 
 		// After a second without a break the chain is over.
@@ -269,7 +269,7 @@ public partial class RoundTests : GameTest
 		tk2dAnimatedSprite panel = Find("00_wave_panel").GetComponent<tk2dAnimatedSprite>();
 		Assert.True(panel.IsPlaying("game_wave_panel"));
 		Assert.Equal("wave_2", Sprite("01_wave_bonus_score"));
-		panel.RaiseEvent(1);
+		Engine.Step(); Engine.Step();
 		Assert.False(panel.IsPlaying("game_wave_panel"));
 
 		// The new wave starts above the board and moves down until its top row leaves the stop line.
