@@ -26,7 +26,7 @@ public static class Commands
 				Engine.Step();
 				return null;
 			case "tap":
-				GameObject button = GameObject.Find(name);
+				GameObject button = rest.Length == 0 ? GameObject.Find(name) : OnScreen(name).ElementAtOrDefault(int.Parse(rest) - 1);
 				if (button == null || !Scene.OnScreen(button) || !Tap(button)) return "No button " + name + " on the screen\n";
 				Engine.Step();
 				return null;
@@ -66,6 +66,12 @@ public static class Commands
 		else if (message != null) message.Click();
 		else return false;
 		return true;
+	}
+
+	/// <summary>The active objects of that name on the screen, from the top down.</summary>
+	static IEnumerable<GameObject> OnScreen(string name)
+	{
+		return Object.FindObjectsOfType(typeof(Transform)).Select(t => ((Transform)t).gameObject).Where(g => g.name == name && Scene.OnScreen(g)).OrderByDescending(g => g.transform.position.y);
 	}
 
 	/// <summary>One frame with a finger on the screen at x.</summary>

@@ -93,7 +93,9 @@ public static class ShopPrefabs
 			Many(item, typeof(tk2dTextMesh), i + "_chr_level_value", i + "_chr_item_hp", i + "_chr_item_price", i + "_chr_item_exp");
 			N(item, i + "_chr_level_foreground", typeof(tk2dClippedSprite));
 			Button(item, i + "_chritem_levelup", p, "Set_SelChr" + (i + 1) + "_LevelUp");
-			Button(item, i + "_chritem_state", p, "Set_SelChr" + (i + 1));
+			// The picture and the state button are sprites of one atlas: shop_chr takes the picture's id from the button.
+			item.transform.Find(i + "_chritem_img").GetComponent<tk2dSprite>().collection =
+				Button(item, i + "_chritem_state", p, "Set_SelChr" + (i + 1)).GetComponent<tk2dSprite>().collection = new tk2dSpriteCollectionData();
 			if (i > 0) N(item, i + "_lock");
 		}
 		GameObject up = Hidden(p, "20_chr_levelup");

@@ -136,6 +136,7 @@ public class ShopTests : GameTest
 		Open("01_main_chr_select");
 		Assert.Equal(0, X("004_Charcter_Panel(Clone)"));
 		Assert.Equal("but_use", Sprite("0_chritem_state"));
+		Assert.Equal(("buy_hero_1", "buy_hero_2"), (Sprite("0_chritem_img"), Sprite("1_chritem_img")));
 		Assert.Equal("20", Text("1_chr_item_price"));
 
 		Click("1_chritem_state");
@@ -213,8 +214,6 @@ public class ShopTests : GameTest
 		return null;
 	}
 
-	static void Tap(Transform row, string button) { row.Find(button).GetComponent<UIButtonMessage>().Click(); }
-
 	/// <summary>An egg bought and hatched: the roll, then the egg's shake and break before the result shows.</summary>
 	static void Hatch(int egg, params int[] draws)
 	{
@@ -242,7 +241,9 @@ public class ShopTests : GameTest
 		Assert.Equal((2, 2), (Save.selectpet, BaseGame.select_pet));
 		Assert.Equal("but_use", PetRow("Wild Undies").Find("pet_state").GetComponent<UISprite>().spriteName);
 
-		Tap(PetRow("Wild Undies"), "pet_levelup");
+		Click("04_pet_close");
+		Assert.Equal((0, 1000), (X("10_pet_item"), X("20_pet_hatch")));
+		Assert.Null(Commands.Run("tap pet_levelup 2"));
 		Assert.Equal(0, X("40_pet_levelup"));
 		Assert.Equal("500", Text("11_pet_levelup_price"));
 		Click("11_pet_levelup_button");
@@ -251,7 +252,7 @@ public class ShopTests : GameTest
 		Scene.Run(1);
 		Click("12_pet_levelup_close");
 
-		Tap(PetRow("Emergency Empty Bottle"), "pet_state");
+		Assert.Null(Commands.Run("tap pet_state 1"));
 		Assert.Equal(0, Save.selectpet);
 		Assert.Equal("but_use", PetRow("Emergency Empty Bottle").Find("pet_state").GetComponent<UISprite>().spriteName);
 		Assert.Equal("but_select", PetRow("Wild Undies").Find("pet_state").GetComponent<UISprite>().spriteName);
@@ -275,7 +276,7 @@ public class ShopTests : GameTest
 		Save.pet_level[2] = 9;
 		ToMainMenu();
 		Open("07_main_pet_select");
-		Tap(PetRow("Wild Undies"), "pet_levelup");
+		Assert.Null(Commands.Run("tap pet_levelup 2"));
 		Click("11_pet_levelup_button");
 		Assert.Equal((10, 1), (Save.pet_level[2], Save.Load_Gold()));
 		Assert.Equal("but_upgrade_finish", Sprite("11_pet_levelup_button"));
