@@ -47,7 +47,10 @@ public partial class RoundTests
 		tk2dAnimatedSprite gun = Find("0_mover_gune").GetComponent<tk2dAnimatedSprite>();
 		Assert.True(gun.IsPlaying("paddle_gune_shot"));
 		Engine.Step();
-		bullet_script bullet = Find("bullets").GetComponentsInChildren<bullet_script>().First(b => b.Get_Active());
+		// The shot frame fires one bullet from each barrel.
+		List<bullet_script> fired = Find("bullets").GetComponentsInChildren<bullet_script>().Where(b => b.Get_Active()).ToList();
+		Assert.Equal(2, fired.Count);
+		bullet_script bullet = fired[0];
 		float y = bullet.transform.position.y;
 		Engine.Step();
 		Assert.Equal(y + 18, bullet.transform.position.y);
