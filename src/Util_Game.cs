@@ -183,11 +183,11 @@ public class Util_Game : MonoBehaviour
 				gLinePos[num++] = BoardControl.PlayingTiles[i].Tile.transform.position.y;
 			}
 		}
-		// This is an exchange sort that leaves the largest y at index 0. With ys {1, 3, 2} the
-		// result is {3, 2, 1}.
+		// This is an exchange sort that leaves the largest y at index 0: each pass moves the
+		// smallest of the entries up to num2 into num2. With ys {1, 3, 2} the result is {3, 2, 1}.
 		for (int num2 = num - 1; num2 >= 0; num2--)
 		{
-			for (int j = 0; j < num; j++)
+			for (int j = 0; j < num2; j++)
 			{
 				if (j != num2 && gLinePos[j] < gLinePos[num2])
 				{
@@ -233,8 +233,8 @@ public class Util_Game : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Picks the lowest breakable active tile. On a tie in y, even rows prefer the larger x and odd
-	/// rows the smaller x, giving a snake order. Returns 0 when nothing matches, so callers index
+	/// Picks the lowest breakable active tile. On a tie in y, even rows prefer the smaller x and odd
+	/// rows the larger x, giving a snake order. Returns 0 when nothing matches, so callers index
 	/// tile 0 even if that tile is inactive.
 	/// </summary>
 	public static int Check_ZigZagPos_TileIndex()

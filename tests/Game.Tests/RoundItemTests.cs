@@ -118,6 +118,8 @@ public partial class RoundTests
 		Assert.Equal(1, SaveLoad.instance.shopitem_buy[1]);
 		Assert.True(BaseGame.useShild);
 		Serve();
+		// Seed 2 draws the zig-zag swing: it starts on the lowest of the four rows (y 290), at its right end.
+		UnityEngine.Random.Source = new System.Random(2);
 		Click("20_item_button");
 		Assert.Equal(0, SaveLoad.instance.shopitem_buy[1]);
 		tk2dAnimatedSprite bear = Find("01_gune_animation").GetComponent<tk2dAnimatedSprite>();
@@ -129,6 +131,7 @@ public partial class RoundTests
 			Assert.True(Scene.StepUntil(() => bear.IsPlaying("gune_effect_3") && collider.position == rest));
 			Assert.True(Scene.StepUntil(() => collider.position != rest));
 			Vector3 at = Find("02_gune_collider").transform.position;
+			if (swing == 0) Assert.Equal(new Vector2(300, 290), (Vector2)at);
 			PlayingTile hit = Wave.Single(t => t.Tile.transform.position == at);
 			Trigger(hit, "02_gune_collider");
 			Assert.False(hit.blockScript.Get_Active() && hit.blockScript.MyType != BLOCK_KIND.ONEBLOCK);
