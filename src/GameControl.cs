@@ -491,6 +491,7 @@ public class GameControl : MonoBehaviour {
 		Time.timeScale = 1;
 
 		BaseGame.sound.Stop_Music();	// 게임 음악 중지
+		BaseGame.sound.Stop_Loop();
 		BaseGame.sound.Play_SoundOn();
 
 		Change_GameState(GAME_STATE.GAMERESULT);

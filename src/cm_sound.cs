@@ -339,7 +339,13 @@ public class cm_sound : MonoBehaviour {
         _fadeInLoop = false;
         _fadeOutLoop = false;
 
-        Play_Sound(_index, audio_index, true);
+        var bgm = GetAudioClip((int)_index);
+        if (SaveLoad.instance.option_effect == 1)
+        {
+            audio_loop.loop = true;
+            audio_loop.clip = bgm;
+            audio_loop.Play();
+        }
     }
 
     public void Stop_Loop()

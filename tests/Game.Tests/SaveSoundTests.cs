@@ -73,6 +73,12 @@ public class SaveSoundTests : GameTest
 		Assert.Equal(("music_title", 1f), (music.clip.name, music.volume));
 		BaseGame.sound.Play_OneShot(CM_SOUND.SOUND_COIN);
 		Assert.Equal("sound_coin", oneshot.Played.Last().name);
+		// A loop plays on the loop source until it is stopped.
+		AudioSource loop = Find("loop").GetComponent<AudioSource>();
+		BaseGame.sound.Play_Loop(CM_SOUND.SFX_BEAR2);
+		Assert.Equal(("sfx_bear2", true, true), (loop.clip?.name, loop.loop, loop.isPlaying));
+		BaseGame.sound.Stop_Loop();
+		Assert.False(loop.isPlaying);
 
 		BaseGame.sound.FadeBgm(1, CM_SOUND.MUSIC_GAME);
 		Scene.Run(0.5f);
@@ -91,7 +97,9 @@ public class SaveSoundTests : GameTest
 		Assert.Equal(("music_title", true, 0f), (music.clip.name, music.isPlaying, music.volume));
 		BaseGame.sound.Play_OneShot(CM_SOUND.SOUND_COIN);
 		BaseGame.sound.Play_MultySound(CM_SOUND.SOUND_COMBO);
+		BaseGame.sound.Play_Loop(CM_SOUND.SFX_BEAR2);
 		Assert.Empty(Find("oneshot").GetComponent<AudioSource>().Played);
+		Assert.Empty(Find("loop").GetComponent<AudioSource>().Played);
 		Assert.Empty(Find("Sound").GetComponent<AudioSource>().Played);
 	}
 }
