@@ -103,7 +103,7 @@ public  class ball_script : MonoBehaviour
 	
 	float Get_PlayMinSpeed()
 	{
-		return maxSpeed + BaseGame.boardcontrol.m_ballSpeed*2.5f;
+		return minSpeed + BaseGame.boardcontrol.m_ballSpeed*2.5f;
 	}
 
 	void	FixedUpdate()

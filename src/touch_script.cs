@@ -32,13 +32,13 @@ public class touch_script : MonoBehaviour
     
     /// <summary>
     /// Integer division happens before conversion to float, so a width of 1081 gives 540. The value
-    /// is taken once, when the component is created.
+    /// is taken once, in Awake, since Unity does not allow Screen in a field initializer.
     /// </summary>
-    private float m_centerX = UnityEngine.Screen.width / 2;
+    private float m_centerX;
 	
 	void Awake()
 	{
-		
+		m_centerX = UnityEngine.Screen.width / 2;
 	}
 	
 	public void Init_Touch()
@@ -231,7 +231,10 @@ public class touch_script : MonoBehaviour
 			{
                 // 보너스 이벤트중이면 튕김 안함.
                 if(BaseGame.boardcontrol.bisBonusEvent == true)
+                {
+                    m_direct = TOUCH_DIRECT.NULL;
                     return;
+                }
 				
 				// Every ball with an active link is launched on the same release.
 				for(int i=0; i<BaseGame.boardcontrol.ball_maxcount; i++)

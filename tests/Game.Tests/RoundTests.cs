@@ -197,6 +197,11 @@ public partial class RoundTests : GameTest
 		Assert.NotEqual(Vector3.zero, ball.Get_Velocity());
 		Scene.Run(1);
 		Assert.Equal(idle + 1.3f, BaseGame.gamecontrol.elapsedTime, 1);
+		// A ball between its lowest and top speed (430 to 450 here) keeps its speed.
+		Rigidbody body = ball.GetComponent<Rigidbody>();
+		body.velocity = body.velocity.normalized * 440;
+		Engine.Step();
+		Assert.Equal(440, body.velocity.magnitude, 1);
 
 		// The buttons (option_control 0): a press right of centre moves right until released.
 		SaveLoad.instance.option_control = 0;
@@ -207,6 +212,16 @@ public partial class RoundTests : GameTest
 		float x = bar.position.x;
 		Assert.InRange(270 - x, 6 * 29, 6 * 33);
 		Assert.Equal(0, (270 - x) % 6, 2);
+		Scene.Run(0.5f);
+		Assert.Equal(x, bar.position.x);
+
+		// In the bonus event a release serves nothing, but the paddle stops all the same.
+		foreach (ITEM_KIND letter in new[] { ITEM_KIND.BONUS_1, ITEM_KIND.BONUS_2, ITEM_KIND.BONUS_3, ITEM_KIND.BONUS_4, ITEM_KIND.BONUS_5, ITEM_KIND.BONUS_6, ITEM_KIND.BONUS_7, ITEM_KIND.BONUS_8 }) { Catch(letter); Scene.Run(1.1f); }
+		Assert.True(BaseGame.boardcontrol.bisBonusEvent);
+		Commands.Touch(TouchPhase.Began, 100);
+		Scene.Run(0.5f);
+		Commands.Touch(TouchPhase.Ended, 100);
+		x = bar.position.x;
 		Scene.Run(0.5f);
 		Assert.Equal(x, bar.position.x);
 	}
