@@ -1039,9 +1039,9 @@ public class BoardControl : MonoBehaviour {
 			obj_bonusitem[index].color = new Color(1,1,1,1);
 		}
 		
-		for (int i=0; i<itemEmptyList.Count; i++){			
-			// Removes dropped items of this letter, matched by their offset from BONUS_1. The list
-			// shrinks while this loop runs, so the entry right after a removed one is skipped.
+		for (int i=itemEmptyList.Count-1; i>=0; i--){			
+			// Removes dropped items of this letter, matched by their offset from BONUS_1. Walks
+			// backwards because RemoveGameitem takes entries out of the same list.
 			if ( (int)itemEmptyList[i].itemScript.itemtype - (int)ITEM_KIND.BONUS_1 == index) {
 				itemEmptyList[i].itemScript.Set_Active (false);
 				RemoveGameitem(itemEmptyList[i].itemScript.gameObject);

@@ -664,6 +664,8 @@ public class GameControl : MonoBehaviour {
 		isfontani = true;
 		fontani_step = 0;
 		fontani_color = 1f;
+		// The fade of the previous start left the sprite at alpha 0.
+		ani_fontready.color = new Color(1, 1, 1, fontani_color);
 
 		ani_fontready.animationCompleteDelegate = FontAni_CompleteDelegate;
 		//시작위치 초기화

@@ -257,8 +257,8 @@ public class bar_ready_script : MonoBehaviour
 			break;
 			
 		case	READY_STATE.COMPLETE:
-			// Character 0 already tweened the paddle to x = 0 in MOVE2, so only the others snap it
-			// back and park the intro sprite off at 450.
+			// Character 0's MOVE2 tween brings the paddle to x = 0, so only the others snap it back
+			// and park the intro sprite off at 450.
 			if( BaseGame.select_chr != 0)
 			{
 				Move_LocalPosX(BaseGame.barscript.transform, 0);
@@ -296,9 +296,9 @@ public class bar_ready_script : MonoBehaviour
 		switch(BaseGame.select_chr)
 		{
 		case 0:
-			// Both checks are sequential, not else-if: after MOVE1 switches to MOVE2 the second
-			// check is false only because MOVE2 starts a new tween and returns without changing
-			// state again.
+			// Both checks are sequential, not else-if: once MOVE1 has switched to MOVE2 the second
+			// check holds too, so the intro completes as the MOVE2 slide starts, and the slide runs
+			// on by itself.
 			if (ready_state == READY_STATE.MOVE1)
 				Set_ReadyState(READY_STATE.MOVE2);
 			if (ready_state == READY_STATE.MOVE2)

@@ -220,6 +220,7 @@ public class item_script : MonoBehaviour
 		ani_itemeffect.color = new Color(1,1,1,1);
 		transform.position = new Vector3(bar_script.obj_player.position.x, bar_script.obj_player.position.y + 40, -140);
 		ani_itemeffect.Play("effect_bonus");
+		isBonusItem = true;
 
 
 		// A letter already collected, or any letter during a bonus event, is removed instead of
