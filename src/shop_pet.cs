@@ -144,7 +144,8 @@ public class shop_pet : MonoBehaviour
 	{
 		Util.Move_Panel("30_pet_hatch_result", false);
 		Set_HatchEffect (false);
-		Set_SelectPet (nHatch_index);
+		// A coin reward (-1) hatched no pet to use.
+		if(nHatch_index != -1) Set_SelectPet (nHatch_index);
 	}
 
 	void Show_LevelUp()
@@ -209,9 +210,9 @@ public class shop_pet : MonoBehaviour
 			}
 		}
 
-		// Runs after the loop so select_index points at the saved pet's row. If the saved pet is
-		// not listed, select_index keeps its old value, and -1 throws here.
-		Set_SelectPet (petObj [select_index]);
+		// Runs after the loop so select_index points at the saved pet's row. With no pet selected
+		// (-1) no row is marked.
+		Set_SelectPet (select_index != -1 ? petObj [select_index] : null);
 	}
 
 	private void Init_PetHatch()
@@ -1129,8 +1130,8 @@ public class shop_pet : MonoBehaviour
 		
 		if(_level < 10)
 		{			
-			// Strictly greater, so gold exactly equal to the price is treated as not enough.
-			if(SaveLoad.instance.Load_Gold() > petLevelUpPrice)
+			// Gold exactly equal to the price is enough.
+			if(SaveLoad.instance.Load_Gold() >= petLevelUpPrice)
 			{
 				// This branch marks the pet as owned and selects it but does not save. Only the
 				// else branch calls Save_Data.

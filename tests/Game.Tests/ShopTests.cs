@@ -303,6 +303,23 @@ public class ShopTests : GameTest
 		Hatch(4, 10, 0);
 		Assert.Equal(0, X("02_popup_empty"));
 		Assert.Equal((10, 2), (Save.Load_Ruby(), Save.pet_level[0]));
+
+		// The use button after a coin reward keeps the selected pet.
+		Hatch(3, 10, 2);
+		Click("07_pet_hatch_use_confirm");
+		Assert.Equal((2001, 0), (Save.Load_Gold(), Save.selectpet));
+	}
+
+	[Fact]
+	public void With_no_pet_selected_the_pet_list_opens_and_a_tap_selects_one()
+	{
+		Save.selectpet = -1;
+		ToMainMenu();
+		Open("07_main_pet_select");
+		Assert.Equal("but_select", PetRow("Emergency Empty Bottle").Find("pet_state").GetComponent<UISprite>().spriteName);
+		Assert.Null(Commands.Run("tap pet_state 1"));
+		Assert.Equal((0, 0), (Save.selectpet, BaseGame.select_pet));
+		Assert.Equal("but_use", PetRow("Emergency Empty Bottle").Find("pet_state").GetComponent<UISprite>().spriteName);
 	}
 
 	/// <summary>A map spent on the lottery (its five boxes drawn as rate, prize pairs), one box opened, its prize shown and confirmed.</summary>
