@@ -173,6 +173,7 @@ public class menu_item : MonoBehaviour {
 			skilllevel = SaveLoad.instance.chr_skill1_level;
 			
 			m_selectSkill = MENU_SKILL.STRENGTH;
+			itembuysprite.GetComponent<tk2dButton>().messageName = "Set_UpgradeSkill";
 			
 			// Health and Stamina top out at level 20. Below the cap the panel previews the next
 			// level; at the cap it shows the current level, for example LV.20 and item_life_20.
@@ -788,10 +789,11 @@ public class menu_item : MonoBehaviour {
 					itemname.Commit();
 					
 					tk2dSprite itembuysprite = GameObject.Find("0_main_item_button").GetComponent<tk2dSprite>();
-					// The button shows the finished sprite after a draw, but its message name is
-					// still Set_BuyItem.
+					// After a draw the button shows the finished sprite and sends the empty finished
+					// handler, so pressing it again takes no gold.
 					itembuysprite.spriteId = itembuysprite.GetSpriteIdByName("btn_upgrade_finish");
 					tk2dButton itembtn = itembuysprite.GetComponent<tk2dButton>();
+					itembtn.messageName = "finished";
 					
 					itembtn.buttonDownSprite = "btn_upgrade_finish";
 					itembtn.buttonUpSprite = "btn_upgrade_finish";

@@ -363,6 +363,22 @@ public class ShopTests : GameTest
 		Assert.NotNull(GameObject.Find("002_Main_Panel(Clone)"));
 	}
 
+
+	[Fact]
+	public void The_helper_box_draws_once_and_the_buy_button_then_takes_no_more_gold()
+	{
+		Save.Plus_Gold(5000);
+		ToMainMenu();
+		Open("20_main_start");
+		Click("08_main_itembuy");
+		Click("0_main_item_button");
+		Assert.InRange(BaseGame.helper_number, 1, 4);
+		Engine.Step();
+		Click("btn_yes");
+		Click("0_main_item_button");
+		Assert.Equal(3000, Save.Load_Gold());
+	}
+
 	[Fact]
 	public void With_no_lives_the_item_panel_start_opens_the_no_lives_panel_whose_ok_opens_the_pad_shop()
 	{
