@@ -177,6 +177,7 @@ public class menu_treasure : MonoBehaviour
             treasure_button[i].buttonUpSprite = "box_sm_0";
             // The sprite names assigned above only take effect after this call.
             treasure_button[i].UpdateSpriteIds();
+            treasure_button[i].enabled = true;
 
             i++;
         }
@@ -217,8 +218,8 @@ public class menu_treasure : MonoBehaviour
             int rate = Random.Range(0, 1000);
             if (rate < 800)
             {
-                // The int overload excludes the upper bound, so this yields 0..2.
-                random_index[i] = Random.Range(0, 3);
+                // The int overload excludes the upper bound, so this yields 0..3.
+                random_index[i] = Random.Range(0, 4);
                 for (int j = 0; j <= i; j++)
                 {
                     if (random_index[i] == random_index[j] && j != i)
@@ -231,8 +232,8 @@ public class menu_treasure : MonoBehaviour
             }
             else
             {
-                // The upper bound is exclusive here too, so the values are 4..10.
-                random_index[i] = Random.Range(4, 11);
+                // The upper bound is exclusive here too, so the values are 4..11.
+                random_index[i] = Random.Range(4, 12);
                 for (int j = 0; j <= i; j++)
                 {
                     if (random_index[i] == random_index[j] && j != i)
@@ -276,6 +277,9 @@ public class menu_treasure : MonoBehaviour
     {
         // This is stored for the delayed reveal and prize calls that run after Invoke.
         nSelect_index = index;
+        // One box per map: every box stops answering until the next lottery resets them.
+        for (int j = 1; j < 6; j++)
+            GameObject.Find(j + "_treasure_box_btn").GetComponent<tk2dButton>().enabled = false;
 
         tk2dSprite treasure_box = GameObject.Find(index + "_treasure_box_btn").GetComponent<tk2dSprite>();
         tk2dButton treasure_btn = treasure_box.GetComponent<tk2dButton>();

@@ -363,6 +363,21 @@ public class ShopTests : GameTest
 		Assert.NotNull(GameObject.Find("002_Main_Panel(Clone)"));
 	}
 
+	[Fact]
+	public void A_map_opens_one_box_and_taps_on_boxes_before_its_prize_shows_grant_nothing_more()
+	{
+		Save.treasure_count = 1;
+		ToMainMenu();
+		Open("08_main_treasure");
+		UnityEngine.Random.Source = new Draws(0, 1, 900, 5, 0, 0, 0, 2, 900, 10);
+		Click("08_treasure_lottery");
+		Click("1_treasure_box_btn");
+		Click("2_treasure_box_btn");
+		Click("1_treasure_box_btn");
+		Scene.Run(3);
+		Assert.Equal("COIN +1000", Find("03_tresaure_prize_item_name_ngui").GetComponent<UILabel>().text);
+		Assert.Equal((1000, 0), (Save.Load_Gold(), Save.shopitem_buy[0]));
+	}
 
 	[Fact]
 	public void The_helper_box_draws_once_and_the_buy_button_then_takes_no_more_gold()
