@@ -310,6 +310,7 @@ public class shop_chr : MonoBehaviour {
 			break;
 		case 1 :				 // when purchased
 			shopchr_chr.spriteName = "window_text box_4";
+			_buttonSpriteName = "but_use";				// the selected character keeps its in-use button
 
 			// If not currently selected characters
 			if (BaseGame.select_chr != _index)

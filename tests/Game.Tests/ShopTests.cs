@@ -154,6 +154,7 @@ public class ShopTests : GameTest
 		Click("11_chr_levelup_button");
 		Assert.Equal((2, 96, 500), (Save.chr_level[1], Save.chr_hp[1], Save.Load_Gold()));
 		Assert.Equal("2", Text("1_chr_level_value"));
+		Assert.Equal("but_use", Find("1_chritem_state").GetComponent<tk2dButton>().buttonUpSprite);
 		Scene.Run(1);
 		Assert.Equal(1000, X("30_chr_popup_panel"));
 
