@@ -571,6 +571,7 @@ public class GameManager : MonoBehaviour
 					Destroy(mNoPaddlePanel);
 					mNoPaddlePanel = null;
 				}
+				mbNeedInitialize = true;
 				break;
 				
 			case ChangeModeOption.SUB_MODE.SUBMODE_MAINMENU:
@@ -918,12 +919,12 @@ public class GameManager : MonoBehaviour
 
 	public void getGift(string type, int count)
 	{
-		// The panel is named after the gift type and then found again by that name. If two panels
-		// with the same type are open, Find may return either. Missing receivers are ignored.
+		// The panel is named after the gift type, and the new panel itself is told its type and
+		// count, even while an older one of that type is open. Missing receivers are ignored.
 		GameObject Cpi = (GameObject)GameObject.Instantiate((GameObject)Resources.Load("prefabs/00_Cpi_Panel"));
 		Cpi.gameObject.name = "Cpi_Panel_"+ type;
-		GameObject.Find("Cpi_Panel_"+ type).SendMessage("setType", type, SendMessageOptions.DontRequireReceiver);
-		GameObject.Find("Cpi_Panel_"+ type).SendMessage("setCount", count, SendMessageOptions.DontRequireReceiver);
+		Cpi.SendMessage("setType", type, SendMessageOptions.DontRequireReceiver);
+		Cpi.SendMessage("setCount", count, SendMessageOptions.DontRequireReceiver);
 	}
 	
 }

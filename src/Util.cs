@@ -257,6 +257,7 @@ public class Util : MonoBehaviour {
             }
 
             SaveLoad.instance.timepaddelTime = DateTime.Now.AddSeconds(-float_);
+            sub_ = float_;
             SaveLoad.instance.Set_Paddle(temp_p, false); // 구입한것은 보충가능.
 			GameObject.FindWithTag("GAME_MAIN")?.SendMessage("Set_Paddle");
 		}

@@ -372,8 +372,8 @@ public class game_result : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// getGold keeps just the last bonus that applied, so the label and _gotGold can differ from
-	/// the playgold total when several bonuses apply at once.
+	/// getGold keeps just the last bonus that applied, so the label and _gotGold are read from the
+	/// playgold total, which every bonus is added to.
 	/// </summary>
 	void Show_Gold ()
 	{
@@ -414,13 +414,13 @@ public class game_result : MonoBehaviour
 			BaseGame.playgold += getGold;
 		}
 
-		if (getGold > 0) {
-			mGoldValue.text = (baseGold + getGold) + "";
+		if (BaseGame.playgold > baseGold) {
+			mGoldValue.text = BaseGame.playgold + "";
 		}
 		
 		mGoldValue.Commit ();
 		
-		_gotGold = getGold;
+		_gotGold = BaseGame.playgold - baseGold;
 
 		// Adds the round's coins, bonuses included, to the saved coin total.
 		Save_GameGold ();
