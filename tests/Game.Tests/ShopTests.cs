@@ -154,6 +154,7 @@ public class ShopTests : GameTest
 		Click("11_chr_levelup_button");
 		Assert.Equal((2, 96, 500), (Save.chr_level[1], Save.chr_hp[1], Save.Load_Gold()));
 		Assert.Equal("2", Text("1_chr_level_value"));
+		Assert.Equal("but_use", Find("1_chritem_state").GetComponent<tk2dButton>().buttonUpSprite);
 		Scene.Run(1);
 		Assert.Equal(1000, X("30_chr_popup_panel"));
 
@@ -303,6 +304,23 @@ public class ShopTests : GameTest
 		Hatch(4, 10, 0);
 		Assert.Equal(0, X("02_popup_empty"));
 		Assert.Equal((10, 2), (Save.Load_Ruby(), Save.pet_level[0]));
+
+		// The use button after a coin reward keeps the selected pet.
+		Hatch(3, 10, 2);
+		Click("07_pet_hatch_use_confirm");
+		Assert.Equal((2001, 0), (Save.Load_Gold(), Save.selectpet));
+	}
+
+	[Fact]
+	public void With_no_pet_selected_the_pet_list_opens_and_a_tap_selects_one()
+	{
+		Save.selectpet = -1;
+		ToMainMenu();
+		Open("07_main_pet_select");
+		Assert.Equal("but_select", PetRow("Emergency Empty Bottle").Find("pet_state").GetComponent<UISprite>().spriteName);
+		Assert.Null(Commands.Run("tap pet_state 1"));
+		Assert.Equal((0, 0), (Save.selectpet, BaseGame.select_pet));
+		Assert.Equal("but_use", PetRow("Emergency Empty Bottle").Find("pet_state").GetComponent<UISprite>().spriteName);
 	}
 
 	/// <summary>A map spent on the lottery (its five boxes drawn as rate, prize pairs), one box opened, its prize shown and confirmed.</summary>
@@ -344,6 +362,37 @@ public class ShopTests : GameTest
 		Engine.Step();
 		Engine.Step();
 		Assert.NotNull(GameObject.Find("002_Main_Panel(Clone)"));
+	}
+
+	[Fact]
+	public void A_map_opens_one_box_and_taps_on_boxes_before_its_prize_shows_grant_nothing_more()
+	{
+		Save.treasure_count = 1;
+		ToMainMenu();
+		Open("08_main_treasure");
+		UnityEngine.Random.Source = new Draws(0, 1, 900, 5, 0, 0, 0, 2, 900, 10);
+		Click("08_treasure_lottery");
+		Click("1_treasure_box_btn");
+		Click("2_treasure_box_btn");
+		Click("1_treasure_box_btn");
+		Scene.Run(3);
+		Assert.Equal("COIN +1000", Find("03_tresaure_prize_item_name_ngui").GetComponent<UILabel>().text);
+		Assert.Equal((1000, 0), (Save.Load_Gold(), Save.shopitem_buy[0]));
+	}
+
+	[Fact]
+	public void The_helper_box_draws_once_and_the_buy_button_then_takes_no_more_gold()
+	{
+		Save.Plus_Gold(5000);
+		ToMainMenu();
+		Open("20_main_start");
+		Click("08_main_itembuy");
+		Click("0_main_item_button");
+		Assert.InRange(BaseGame.helper_number, 1, 4);
+		Engine.Step();
+		Click("btn_yes");
+		Click("0_main_item_button");
+		Assert.Equal(3000, Save.Load_Gold());
 	}
 
 	[Fact]
