@@ -388,6 +388,13 @@ public class TWSocket : MonoBehaviour {
 			}
 			else
 			{
+				if(recvBytes == 0)
+				{
+					//이 경우는 접속이 끊어진 경우
+					miMsgState = (int)MCState.SOCK_CLOSED;
+					mbSendMsg = true;
+					return;
+				}
 				miRecvedByte += recvBytes;
 				mClient.GetStream().BeginRead(mBuf,miRecvedByte ,mtPacket.miPacketLen - miRecvedByte,new AsyncCallback(DoRecvBody), this);
 			}
@@ -469,6 +476,7 @@ public class TWSocket : MonoBehaviour {
 				Debug.Log("sock.Connected");
 				mbConnect = true;
 				// Start the receive loop, which then alternates header and body reads.
+				miRecvedByte = 0;
 				mClient.GetStream().BeginRead(mBuf, 0, HEADER_LEN, new AsyncCallback(DoRecvHeader), this);
 			}
 			else

@@ -1,4 +1,7 @@
+using System.IO;
 using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -75,6 +78,44 @@ public class StartTests : GameTest
 		Click("connect_yes");
 		Assert.True(Scene.StepUntil(() => SaveLoad.instance.userId != 0));
 		Assert.Equal("Lee", Server.FindUser(SaveLoad.instance.userId).Nickname);
+	}
+
+	/// <summary>The server's answer to a registration: yes, and the new id.</summary>
+	static byte[] RegistReply(long id)
+	{
+		MemoryStream m = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(m);
+		w.Write(12); w.Write(RankServer.Magic); w.Write(RankServer.RegistUser + RankServer.ReplyOffset); w.Write(0);
+		w.Write(1); w.Write(id);
+		return m.ToArray();
+	}
+
+	/// <summary>A server in the rank server's place that takes one request and answers it in these pieces, 0.1 s apart;
+	/// then it holds the line until the game closes it, or closes it itself.</summary>
+	static void Answer(bool hold, params byte[][] pieces)
+	{
+		TcpListener listener = new TcpListener(RankServer.Address, RankServer.DefaultPort);
+		listener.Start();
+		new Thread(() =>
+		{
+			using TcpClient client = listener.AcceptTcpClient();
+			listener.Stop();
+			NetworkStream stream = client.GetStream();
+			byte[] request = new byte[128];
+			stream.ReadAtLeast(request, 1);
+			foreach (byte[] piece in pieces) { Thread.Sleep(100); stream.Write(piece); }
+			try { while (hold && stream.Read(request) > 0) { } } catch (IOException) { }
+		}) { IsBackground = true }.Start();
+	}
+
+	[Fact]
+	public void A_close_in_the_middle_of_a_reply_is_reported()
+	{
+		Answer(false, RegistReply(7)[..20]);
+		Boot();
+		TypeNickname("Kim");
+		Assert.True(Scene.StepUntil(() => EventObj.Instance.IsConnected()));
+		Assert.True(Scene.StepUntil(() => !EventObj.Instance.IsConnected()));
 	}
 
 	[Fact]
