@@ -424,10 +424,11 @@ public class TWSocket : MonoBehaviour {
 			}
 			
 			Debug.Log("Read Header => "+iRecvBytes);
-			// A header that arrives in pieces (fewer than 16 bytes) starts no further read, so
-			// receiving stops.
-			if(iRecvBytes == HEADER_LEN)
+			// A header can arrive in pieces, so it is gathered across several calls until all 16
+			// bytes are in mBuf, as the body is.
+			if((iRecvBytes + miRecvedByte) == HEADER_LEN)
 			{
+				miRecvedByte = 0 ;
 				mtPacket.miPacketLen = BitConverter.ToInt32(mBuf,0);                
                 mtPacket.miPacketValid= BitConverter.ToInt32(mBuf,4);
                 mtPacket.miPacketID= BitConverter.ToInt32(mBuf,8);
@@ -449,6 +450,11 @@ public class TWSocket : MonoBehaviour {
 				Debug.Log("Read Header");
 				mClient.GetStream().BeginRead(mBuf,0 ,mtPacket.miPacketLen,new AsyncCallback(DoRecvBody), this);
 				
+			}
+			else
+			{
+				miRecvedByte += iRecvBytes;
+				mClient.GetStream().BeginRead(mBuf,miRecvedByte ,HEADER_LEN - miRecvedByte,new AsyncCallback(DoRecvHeader), this);
 			}
 		}
 		catch(Exception e)

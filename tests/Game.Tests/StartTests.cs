@@ -109,6 +109,16 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void A_reply_whose_header_comes_in_two_pieces_is_read()
+	{
+		byte[] reply = RegistReply(7);
+		Answer(true, reply[..10], reply[10..]);
+		Boot();
+		TypeNickname("Kim");
+		Assert.True(Scene.StepUntil(() => SaveLoad.instance.userId == 7));
+	}
+
+	[Fact]
 	public void A_close_in_the_middle_of_a_reply_is_reported()
 	{
 		Answer(false, RegistReply(7)[..20]);
