@@ -232,10 +232,13 @@ public class TWSocket : MonoBehaviour {
 		Debug.Log("Close()--1");
 		if(mClient != null)
 		{
-			// GetStream throws once the client is no longer connected, so Close is meant for an
-			// open connection.
-			mClient.GetStream().Flush();
-			mClient.GetStream().Close();
+			// GetStream throws once the client is no longer connected, so the stream is closed
+			// only while connected; mClient.Close releases the socket either way.
+			if(mClient.Connected)
+			{
+				mClient.GetStream().Flush();
+				mClient.GetStream().Close();
+			}
 			mClient.Close();
 			mClient = null;
 		}
@@ -403,6 +406,13 @@ public class TWSocket : MonoBehaviour {
 		catch(Exception e)
 		{
 			Debug.Log(e.ToString());
+			// A read error means the connection is gone; a read that Close cuts short throws
+			// another exception and is not reported.
+			if(e is IOException)
+			{
+				miMsgState = (int)MCState.SOCK_CLOSED;
+				mbSendMsg = true;
+			}
 		}
 	}
 	
@@ -460,6 +470,11 @@ public class TWSocket : MonoBehaviour {
 		catch(Exception e)
 		{
 			Debug.Log(e.Message);
+			if(e is IOException)
+			{
+				miMsgState = (int)MCState.SOCK_CLOSED;
+				mbSendMsg = true;
+			}
 		}		
 	}
 	
