@@ -315,7 +315,7 @@ public class EventObj : MonoBehaviour
 				tRegistUser		=	new tagRegistUser();
 				
 				tRegistUser.yn	=	System.BitConverter.ToInt32(tPacket.mpBuf, iOffset);	iOffset	+=	4;
-				tRegistUser.id	=	System.BitConverter.ToInt32(tPacket.mpBuf, iOffset);	iOffset	+=	8;
+				tRegistUser.id	=	System.BitConverter.ToInt64(tPacket.mpBuf, iOffset);	iOffset	+=	8;
 				
 				GameObject.FindWithTag("ID_INPUT_PANEL").SendMessage("onRegistUser", tRegistUser.id, SendMessageOptions.DontRequireReceiver);
 				

@@ -134,7 +134,7 @@ public class gameIdInput : MonoBehaviour {
 	/// </summary>
 	void onRegistUser(EventObj.tagRegistUser user) {
 		GameObject.Find("network_alert").SendMessage("hideConnect",null, SendMessageOptions.DontRequireReceiver);
-		int id = System.Convert.ToInt32(user.id);
+		long id = System.Convert.ToInt64(user.id);
 		
 		SaveLoad.instance.userId = user.id;
 		

@@ -109,6 +109,16 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void A_server_id_past_32_bits_is_saved_whole()
+	{
+		Answer(true, RegistReply(5000000000));
+		Boot();
+		TypeNickname("Kim");
+		Assert.True(Scene.StepUntil(() => SaveLoad.instance.userId != 0));
+		Assert.Equal(5000000000, SaveLoad.instance.userId);
+	}
+
+	[Fact]
 	public void A_reply_whose_header_comes_in_two_pieces_is_read()
 	{
 		byte[] reply = RegistReply(7);
