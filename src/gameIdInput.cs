@@ -6,11 +6,13 @@ public class gameIdInput : MonoBehaviour {
 	private tk2dSprite btnSprite;
 	private tk2dButton btn;
 	private string savedStr = string.Empty;
+	private GameObject connectBox;
 
 	void Start () {
 		inputid = GameObject.Find("LABEL_TEST").GetComponent<UILabel>();
 		btnSprite = GameObject.Find("input_confirm").GetComponent<tk2dSprite>();
 		btn = GameObject.Find("input_confirm").GetComponent<tk2dButton>();
+		connectBox = GameObject.Find("network_alert").GetComponent<_networkConnect>().connectObj;
 		// The native side is asked for an id; its reply arrives through SendMessage.
 		GameObject.Find("nativeManager").SendMessage("getUDID");
 	}
@@ -29,9 +31,9 @@ public class gameIdInput : MonoBehaviour {
 	{
 	}
 	void checkId() {
-		// Confirm is enabled only for 3 to 9 characters; otherwise the button sends to an empty
-		// handler.
-		if(leng >2 && leng <= 9) {
+		// Confirm is enabled only for 3 to 9 characters and while the network alert is not shown
+		// (it shows at x = 0); otherwise the button sends to an empty handler.
+		if(leng >2 && leng <= 9 && connectBox.transform.localPosition.x != 0) {
 			btnSprite.color = new Color(1,1,1);
 			btn.messageName = "Set_InputId";
 		} else {
@@ -45,8 +47,8 @@ public class gameIdInput : MonoBehaviour {
 	}
 
 	void Set_InputId() {
-		// Disabling the button at once prevents a second registration while the first is pending,
-		// though the next Update reapplies checkId.
+		// Disabling the button at once prevents a second registration while the first is pending;
+		// checkId keeps it disabled while the network alert shows, and retries go through the alert.
 		btnSprite.color = new Color(0.5f,0.5f,0.5f);
 		btn.messageName = "nameToshort";
 

@@ -80,6 +80,20 @@ public class StartTests : GameTest
 		Assert.Equal("Lee", Server.FindUser(SaveLoad.instance.userId).Nickname);
 	}
 
+	[Fact]
+	public void A_second_confirm_tap_while_registering_sends_nothing_more()
+	{
+		Server.AddUser("Other");
+		Boot();
+		TypeNickname("Kim");
+		Engine.Step();
+		Assert.True(Scene.StepUntil(() => EventObj.Instance.IsConnected()));
+		Click("input_confirm");
+		Assert.True(Scene.StepUntil(() => SaveLoad.instance.userId != 0));
+		Scene.Run(0.5f);
+		Assert.Equal(2, Server.Users.Count);
+	}
+
 	/// <summary>The server's answer to a registration: yes, and the new id.</summary>
 	static byte[] RegistReply(long id)
 	{
