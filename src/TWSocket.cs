@@ -174,9 +174,9 @@ public class TWSocket : MonoBehaviour {
 					return;	
 				}
 				
-				// The packet is taken before the receiver runs, so a reply that arrives meanwhile is kept.
-				TPacket tPacket = mtMsgPacket;
-				mtMsgPacket = null;
+				// The packet is taken in one step before the receiver runs, so a reply that the network
+				// thread stores meanwhile is kept.
+				TPacket tPacket = System.Threading.Interlocked.Exchange(ref mtMsgPacket, null);
 				mEventObj.SendMessage("RecvPacket", tPacket);
 			}
 			else if(miMsgState == (int)MCState.SOCK_CLOSED)

@@ -8,6 +8,7 @@ public class nextTarget_script : MonoBehaviour {
     public UISprite bkTextureImg;
 
     int mCurRank = 50;
+    Material mFlagMat;
 
     private void Disable()
     {
@@ -75,7 +76,10 @@ public class nextTarget_script : MonoBehaviour {
 
         UITexture flagImg = textureImg.GetComponent<UITexture>();
 
-		Material mat= new Material(Shader.Find("Unlit/Transparent Colored"));
+		// The material made by the previous call is released before a new one takes its place.
+		if( mFlagMat != null )
+			Destroy(mFlagMat);
+		Material mat= mFlagMat = new Material(Shader.Find("Unlit/Transparent Colored"));
 
 		flagImg.material = mat;
 
