@@ -174,9 +174,9 @@ public class TWSocket : MonoBehaviour {
 					return;	
 				}
 				
-				// The packet is taken before the receiver runs, so a reply that arrives meanwhile is kept.
-				TPacket tPacket = mtMsgPacket;
-				mtMsgPacket = null;
+				// The packet is taken in one step before the receiver runs, so a reply that the network
+				// thread stores meanwhile is kept.
+				TPacket tPacket = System.Threading.Interlocked.Exchange(ref mtMsgPacket, null);
 				mEventObj.SendMessage("RecvPacket", tPacket);
 			}
 			else if(miMsgState == (int)MCState.SOCK_CLOSED)
@@ -232,10 +232,13 @@ public class TWSocket : MonoBehaviour {
 		Debug.Log("Close()--1");
 		if(mClient != null)
 		{
-			// GetStream throws once the client is no longer connected, so Close is meant for an
-			// open connection.
-			mClient.GetStream().Flush();
-			mClient.GetStream().Close();
+			// GetStream throws once the client is no longer connected, so the stream is closed
+			// only while connected; mClient.Close releases the socket either way.
+			if(mClient.Connected)
+			{
+				mClient.GetStream().Flush();
+				mClient.GetStream().Close();
+			}
 			mClient.Close();
 			mClient = null;
 		}
@@ -388,6 +391,13 @@ public class TWSocket : MonoBehaviour {
 			}
 			else
 			{
+				if(recvBytes == 0)
+				{
+					//이 경우는 접속이 끊어진 경우
+					miMsgState = (int)MCState.SOCK_CLOSED;
+					mbSendMsg = true;
+					return;
+				}
 				miRecvedByte += recvBytes;
 				mClient.GetStream().BeginRead(mBuf,miRecvedByte ,mtPacket.miPacketLen - miRecvedByte,new AsyncCallback(DoRecvBody), this);
 			}
@@ -396,6 +406,13 @@ public class TWSocket : MonoBehaviour {
 		catch(Exception e)
 		{
 			Debug.Log(e.ToString());
+			// A read error means the connection is gone; a read that Close cuts short throws
+			// another exception and is not reported.
+			if(e is IOException)
+			{
+				miMsgState = (int)MCState.SOCK_CLOSED;
+				mbSendMsg = true;
+			}
 		}
 	}
 	
@@ -417,10 +434,11 @@ public class TWSocket : MonoBehaviour {
 			}
 			
 			Debug.Log("Read Header => "+iRecvBytes);
-			// A header that arrives in pieces (fewer than 16 bytes) starts no further read, so
-			// receiving stops.
-			if(iRecvBytes == HEADER_LEN)
+			// A header can arrive in pieces, so it is gathered across several calls until all 16
+			// bytes are in mBuf, as the body is.
+			if((iRecvBytes + miRecvedByte) == HEADER_LEN)
 			{
+				miRecvedByte = 0 ;
 				mtPacket.miPacketLen = BitConverter.ToInt32(mBuf,0);                
                 mtPacket.miPacketValid= BitConverter.ToInt32(mBuf,4);
                 mtPacket.miPacketID= BitConverter.ToInt32(mBuf,8);
@@ -443,10 +461,20 @@ public class TWSocket : MonoBehaviour {
 				mClient.GetStream().BeginRead(mBuf,0 ,mtPacket.miPacketLen,new AsyncCallback(DoRecvBody), this);
 				
 			}
+			else
+			{
+				miRecvedByte += iRecvBytes;
+				mClient.GetStream().BeginRead(mBuf,miRecvedByte ,HEADER_LEN - miRecvedByte,new AsyncCallback(DoRecvHeader), this);
+			}
 		}
 		catch(Exception e)
 		{
 			Debug.Log(e.Message);
+			if(e is IOException)
+			{
+				miMsgState = (int)MCState.SOCK_CLOSED;
+				mbSendMsg = true;
+			}
 		}		
 	}
 	
@@ -469,6 +497,7 @@ public class TWSocket : MonoBehaviour {
 				Debug.Log("sock.Connected");
 				mbConnect = true;
 				// Start the receive loop, which then alternates header and body reads.
+				miRecvedByte = 0;
 				mClient.GetStream().BeginRead(mBuf, 0, HEADER_LEN, new AsyncCallback(DoRecvHeader), this);
 			}
 			else
