@@ -35,17 +35,17 @@ public class Util_Game : MonoBehaviour
 				{
 					continue;
 				}
-				Vector3 vector = GridPositions.GetVector(i, j);
+				Vector3 position = GridPositions.GetVector(i, j);
 				if (!_isStart)
 				{
 					// Later waves spawn (rows + 10) rows above their grid slot so they can slide
 					// down into place. With 8 rows and stepY 0.5, the offset is 18 * 0.5 = 9
 					// units.
-					vector = new Vector3(vector.x, vector.y + (float)(BoardControl.rows + 10) * BoardControl.stepY, vector.z);
+					position = new Vector3(position.x, position.y + (float)(BoardControl.rows + 10) * BoardControl.stepY, position.z);
 				}
 				if (BoardControl.EmptyTiles.Count > 0)
 				{
-					BoardControl.EmptyTiles[0].blockScript.Set_TileCreate((BLOCK_KIND)BoardControl.m_blockType[i, j], (ITEM_KIND)BoardControl.m_itemType[i, j], _playwave, vector);
+					BoardControl.EmptyTiles[0].blockScript.Set_TileCreate((BLOCK_KIND)BoardControl.m_blockType[i, j], (ITEM_KIND)BoardControl.m_itemType[i, j], _playwave, position);
 					BoardControl.PlayingTiles.Add(BoardControl.EmptyTiles[0]);
 					BoardControl.EmptyTiles.RemoveAt(0);
 					continue;
@@ -56,7 +56,7 @@ public class Util_Game : MonoBehaviour
 				BoardControl.PlayingTiles[count].Tile.transform.localScale = BoardControl.generalScale;
 				BoardControl.PlayingTiles[count].Tile.transform.parent = BaseGame.boardcontrol.ParentGameObject.transform;
 				BoardControl.PlayingTiles[count].blockScript.Set_Active(false);
-				BoardControl.PlayingTiles[count].blockScript.Set_TileCreate((BLOCK_KIND)BoardControl.m_blockType[i, j], (ITEM_KIND)BoardControl.m_itemType[i, j], _playwave, vector);
+				BoardControl.PlayingTiles[count].blockScript.Set_TileCreate((BLOCK_KIND)BoardControl.m_blockType[i, j], (ITEM_KIND)BoardControl.m_itemType[i, j], _playwave, position);
 			}
 		}
 	}
@@ -158,7 +158,7 @@ public class Util_Game : MonoBehaviour
 		{
 			gLinePos = null;
 		}
-		int num = 0;
+		int lineCount = 0;
 		gLinePos = new float[BoardControl.PlayingTiles.Count];
 		for (int i = 0; i < BoardControl.PlayingTiles.Count; i++)
 		{
@@ -166,43 +166,43 @@ public class Util_Game : MonoBehaviour
 			{
 				continue;
 			}
-			bool flag = false;
+			bool found = false;
 			int j = 0;
-			while (j < num)
+			while (j < lineCount)
 			{
 				// Uses exact float equality, so tiles count as one row only when their y matches
 				// exactly.
 				if (gLinePos[j] == BoardControl.PlayingTiles[i].Tile.transform.position.y)
 				{
-					flag = true;
+					found = true;
 				}
 				j++;
 			}
-			if (!flag)
+			if (!found)
 			{
-				gLinePos[num++] = BoardControl.PlayingTiles[i].Tile.transform.position.y;
+				gLinePos[lineCount++] = BoardControl.PlayingTiles[i].Tile.transform.position.y;
 			}
 		}
 		// This is an exchange sort that leaves the largest y at index 0: each pass moves the
-		// smallest of the entries up to num2 into num2. With ys {1, 3, 2} the result is {3, 2, 1}.
-		for (int num2 = num - 1; num2 >= 0; num2--)
+		// smallest of the entries 0 to last into last. With ys {1, 3, 2} the result is {3, 2, 1}.
+		for (int last = lineCount - 1; last >= 0; last--)
 		{
-			for (int j = 0; j < num2; j++)
+			for (int j = 0; j < last; j++)
 			{
-				if (j != num2 && gLinePos[j] < gLinePos[num2])
+				if (j != last && gLinePos[j] < gLinePos[last])
 				{
-					float num3 = gLinePos[j];
-					gLinePos[j] = gLinePos[num2];
-					gLinePos[num2] = num3;
+					float tempY = gLinePos[j];
+					gLinePos[j] = gLinePos[last];
+					gLinePos[last] = tempY;
 				}
 			}
 		}
-		gLineOffset = new float[num];
-		for (int k = 0; k < num; k++)
+		gLineOffset = new float[lineCount];
+		for (int k = 0; k < lineCount; k++)
 		{
 			gLineOffset[k] = gLinePos[k];
 		}
-		gLineOffsetCount = num;
+		gLineOffsetCount = lineCount;
 		gLinePos = null;
 	}
 
@@ -239,13 +239,13 @@ public class Util_Game : MonoBehaviour
 	/// </summary>
 	public static int Check_ZigZagPos_TileIndex()
 	{
-		Vector3 vector = new Vector3(0f, 1000f, 0f);
+		Vector3 bestPos = new Vector3(0f, 1000f, 0f);
 		int result = 0;
 		for (int i = 0; i < BoardControl.PlayingTiles.Count; i++)
 		{
-			if (BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.MyType != BLOCK_KIND.NOBREAK && !(BoardControl.PlayingTiles[i].Tile.transform.position.y > vector.y) && (BoardControl.PlayingTiles[i].Tile.transform.position.y != vector.y || ((FindLinePos(BoardControl.PlayingTiles[i].Tile.transform.position.y) % 2 == 0 || !(BoardControl.PlayingTiles[i].Tile.transform.position.x < vector.x)) && (FindLinePos(BoardControl.PlayingTiles[i].Tile.transform.position.y) % 2 != 0 || !(BoardControl.PlayingTiles[i].Tile.transform.position.x > vector.x)))))
+			if (BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.MyType != BLOCK_KIND.NOBREAK && !(BoardControl.PlayingTiles[i].Tile.transform.position.y > bestPos.y) && (BoardControl.PlayingTiles[i].Tile.transform.position.y != bestPos.y || ((FindLinePos(BoardControl.PlayingTiles[i].Tile.transform.position.y) % 2 == 0 || !(BoardControl.PlayingTiles[i].Tile.transform.position.x < bestPos.x)) && (FindLinePos(BoardControl.PlayingTiles[i].Tile.transform.position.y) % 2 != 0 || !(BoardControl.PlayingTiles[i].Tile.transform.position.x > bestPos.x)))))
 			{
-				vector = BoardControl.PlayingTiles[i].Tile.transform.position;
+				bestPos = BoardControl.PlayingTiles[i].Tile.transform.position;
 				result = i;
 			}
 		}
@@ -263,13 +263,13 @@ public class Util_Game : MonoBehaviour
 	/// </summary>
 	public static int Check_HiehPos_TileIndex()
 	{
-		float num = -1f;
+		float highY = -1f;
 		int result = 0;
 		for (int i = 0; i < BoardControl.PlayingTiles.Count; i++)
 		{
-			if ((BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.Wave == BaseGame.playwavelevel) && num < BoardControl.PlayingTiles[i].Tile.transform.position.y)
+			if ((BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.Wave == BaseGame.playwavelevel) && highY < BoardControl.PlayingTiles[i].Tile.transform.position.y)
 			{
-				num = BoardControl.PlayingTiles[i].Tile.transform.position.y;
+				highY = BoardControl.PlayingTiles[i].Tile.transform.position.y;
 				result = i;
 			}
 		}
@@ -288,13 +288,13 @@ public class Util_Game : MonoBehaviour
 	/// </summary>
 	public static int Check_RightPos_TileIndex()
 	{
-		Vector3 vector = new Vector3(-1000f, 1000f, 0f);
+		Vector3 bestPos = new Vector3(-1000f, 1000f, 0f);
 		int result = 0;
 		for (int i = 0; i < BoardControl.PlayingTiles.Count; i++)
 		{
-			if (BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.MyType != BLOCK_KIND.NOBREAK && !(BoardControl.PlayingTiles[i].Tile.transform.position.x < vector.x) && (BoardControl.PlayingTiles[i].Tile.transform.position.x != vector.x || BoardControl.PlayingTiles[i].Tile.transform.position.y < vector.y))
+			if (BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.MyType != BLOCK_KIND.NOBREAK && !(BoardControl.PlayingTiles[i].Tile.transform.position.x < bestPos.x) && (BoardControl.PlayingTiles[i].Tile.transform.position.x != bestPos.x || BoardControl.PlayingTiles[i].Tile.transform.position.y < bestPos.y))
 			{
-				vector = BoardControl.PlayingTiles[i].Tile.transform.position;
+				bestPos = BoardControl.PlayingTiles[i].Tile.transform.position;
 				result = i;
 			}
 		}
@@ -309,13 +309,13 @@ public class Util_Game : MonoBehaviour
 
 	public static int Check_LeftPos_TileIndex()
 	{
-		Vector3 vector = new Vector3(1000f, 1000f, 0f);
+		Vector3 bestPos = new Vector3(1000f, 1000f, 0f);
 		int result = 0;
 		for (int i = 0; i < BoardControl.PlayingTiles.Count; i++)
 		{
-			if (BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.MyType != BLOCK_KIND.NOBREAK && !(BoardControl.PlayingTiles[i].Tile.transform.position.x > vector.x) && (BoardControl.PlayingTiles[i].Tile.transform.position.x != vector.x || BoardControl.PlayingTiles[i].Tile.transform.position.y < vector.y))
+			if (BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.MyType != BLOCK_KIND.NOBREAK && !(BoardControl.PlayingTiles[i].Tile.transform.position.x > bestPos.x) && (BoardControl.PlayingTiles[i].Tile.transform.position.x != bestPos.x || BoardControl.PlayingTiles[i].Tile.transform.position.y < bestPos.y))
 			{
-				vector = BoardControl.PlayingTiles[i].Tile.transform.position;
+				bestPos = BoardControl.PlayingTiles[i].Tile.transform.position;
 				result = i;
 			}
 		}
@@ -334,13 +334,13 @@ public class Util_Game : MonoBehaviour
 	/// </summary>
 	public static int Check_NearLowPos_TileIndex()
 	{
-		Vector3 vector = new Vector3(0f, 1000f, 0f);
+		Vector3 bestPos = new Vector3(0f, 1000f, 0f);
 		int result = 0;
 		for (int i = 0; i < BoardControl.PlayingTiles.Count; i++)
 		{
-			if (BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.MyType != BLOCK_KIND.NOBREAK && !(BoardControl.PlayingTiles[i].Tile.transform.position.y > vector.y) && (BoardControl.PlayingTiles[i].Tile.transform.position.y != vector.y || Mathf.Abs(BoardControl.PlayingTiles[i].Tile.transform.position.x) < Mathf.Abs(vector.x)))
+			if (BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.MyType != BLOCK_KIND.NOBREAK && !(BoardControl.PlayingTiles[i].Tile.transform.position.y > bestPos.y) && (BoardControl.PlayingTiles[i].Tile.transform.position.y != bestPos.y || Mathf.Abs(BoardControl.PlayingTiles[i].Tile.transform.position.x) < Mathf.Abs(bestPos.x)))
 			{
-				vector = BoardControl.PlayingTiles[i].Tile.transform.position;
+				bestPos = BoardControl.PlayingTiles[i].Tile.transform.position;
 				result = i;
 			}
 		}
@@ -355,13 +355,13 @@ public class Util_Game : MonoBehaviour
 
 	public static int Check_FarLowPos_TileIndex()
 	{
-		Vector3 vector = new Vector3(0f, 1000f, 0f);
+		Vector3 bestPos = new Vector3(0f, 1000f, 0f);
 		int result = 0;
 		for (int i = 0; i < BoardControl.PlayingTiles.Count; i++)
 		{
-			if (BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.MyType != BLOCK_KIND.NOBREAK && !(BoardControl.PlayingTiles[i].Tile.transform.position.y > vector.y) && (BoardControl.PlayingTiles[i].Tile.transform.position.y != vector.y || Mathf.Abs(BoardControl.PlayingTiles[i].Tile.transform.position.x) >= Mathf.Abs(vector.x)))
+			if (BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.MyType != BLOCK_KIND.NOBREAK && !(BoardControl.PlayingTiles[i].Tile.transform.position.y > bestPos.y) && (BoardControl.PlayingTiles[i].Tile.transform.position.y != bestPos.y || Mathf.Abs(BoardControl.PlayingTiles[i].Tile.transform.position.x) >= Mathf.Abs(bestPos.x)))
 			{
-				vector = BoardControl.PlayingTiles[i].Tile.transform.position;
+				bestPos = BoardControl.PlayingTiles[i].Tile.transform.position;
 				result = i;
 			}
 		}
@@ -376,13 +376,13 @@ public class Util_Game : MonoBehaviour
 
 	public static int Check_LowPos_TileIndex()
 	{
-		float num = 1000f;
+		float lowY = 1000f;
 		int result = 0;
 		for (int i = 0; i < BoardControl.PlayingTiles.Count; i++)
 		{
-			if (BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.MyType != BLOCK_KIND.NOBREAK && num > BoardControl.PlayingTiles[i].Tile.transform.position.y)
+			if (BoardControl.PlayingTiles[i].blockScript.Get_Active() && BoardControl.PlayingTiles[i].blockScript.MyType != BLOCK_KIND.NOBREAK && lowY > BoardControl.PlayingTiles[i].Tile.transform.position.y)
 			{
-				num = BoardControl.PlayingTiles[i].Tile.transform.position.y;
+				lowY = BoardControl.PlayingTiles[i].Tile.transform.position.y;
 				result = i;
 			}
 		}
@@ -401,28 +401,28 @@ public class Util_Game : MonoBehaviour
 			BoardControl.m_blockType = new int[BoardControl.columns, BoardControl.rows];
 			BoardControl.m_itemType = new int[BoardControl.columns, BoardControl.rows];
 		}
-		int num = 0;
-		int num2 = BoardControl.rows * BoardControl.columns * 2;
-		byte[] buffer = new byte[num2];
-		TextAsset obj = (TextAsset)Resources.Load(path, typeof(TextAsset));
-		MemoryStream input = new MemoryStream(obj.bytes);
-		BinaryReader binaryReader = new BinaryReader(input);
-		binaryReader.Read(buffer, 0, num2);
+		int itemStart = 0;
+		int byteCount = BoardControl.rows * BoardControl.columns * 2;
+		byte[] buffer = new byte[byteCount];
+		TextAsset textAsset = (TextAsset)Resources.Load(path, typeof(TextAsset));
+		MemoryStream stream = new MemoryStream(textAsset.bytes);
+		BinaryReader binaryReader = new BinaryReader(stream);
+		binaryReader.Read(buffer, 0, byteCount);
 		for (int i = 0; i < BoardControl.rows; i++)
 		{
 			for (int j = 0; j < BoardControl.columns; j++)
 			{
 				BoardControl.m_blockType[j, i] = buffer[i * BoardControl.columns + j];
-				// After the first layer, num equals rows * columns, which is where the item layer
-				// starts.
-				num++;
+				// After the first layer, itemStart equals rows * columns, which is where the item
+				// layer starts.
+				itemStart++;
 			}
 		}
 		for (int k = 0; k < BoardControl.rows; k++)
 		{
 			for (int l = 0; l < BoardControl.columns; l++)
 			{
-				BoardControl.m_itemType[l, k] = buffer[num + k * BoardControl.columns + l];
+				BoardControl.m_itemType[l, k] = buffer[itemStart + k * BoardControl.columns + l];
 			}
 		}
 		binaryReader.Close();
@@ -567,15 +567,15 @@ public class Util_Game : MonoBehaviour
 
 	public static int Get_MenuItemCount()
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < 4; i++)
 		{
 			if (SaveLoad.instance.menuitem_buy[i] != 0)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public static bool Check_MenuItem(ITEM_KIND _kind)
@@ -599,8 +599,8 @@ public class Util_Game : MonoBehaviour
 		default:
 			return true;
 		}
-		int num = Get_MenuItemIdex(_item);
-		if (num == -1)
+		int index = Get_MenuItemIdex(_item);
+		if (index == -1)
 		{
 			return false;
 		}
@@ -618,8 +618,8 @@ public class Util_Game : MonoBehaviour
 			return 0;
 		}
 		Debug.Log("_index         " + _index);
-		int[] array = new int[5] { 0, 20, 30, 40, 50 };
-		return array[_index];
+		int[] prices = new int[5] { 0, 20, 30, 40, 50 };
+		return prices[_index];
 	}
 
 	public static void Update_TouchBar()
