@@ -924,7 +924,7 @@ public class GameControl : MonoBehaviour {
 		//게이지 포지션 제어한다.
 		hp_slider = GameObject.Find("05_hp_progress").GetComponent<UISlider>();
 		//초로 나누어서 결과 값을 구한다.
-		float val = (float)( (float)max_limit / (float)maxtime );
+		float val = (float)max_limit / maxtime;
 		hp_slider.transform.localScale = new Vector3(val, 1f, 1f);
 		
 		elapsedTime =  0;	//지나간 시간
@@ -984,7 +984,7 @@ public class GameControl : MonoBehaviour {
 		else {
 			// When time runs out, every ball still in play (ball_1 to ball_5) is missed. The
 			// revival paths below run in the same frame.
-			if ((float)max_limit - elapsedTime <= 0) {
+			if (max_limit - elapsedTime <= 0) {
 				GameObject[] balls = new GameObject[5];
 				for (int i=0; i<5; i++) {
 					balls[i] = GameObject.Find("ball_"+(i+1));
@@ -1030,11 +1030,11 @@ public class GameControl : MonoBehaviour {
 
 		// Ten seconds or less remaining starts the warning, and only in GAME. The isWarningAni
 		// flag keeps it from restarting every frame.
-		if ((float)max_limit - elapsedTime > 10) { //0으로 표현함. 10초 미만일때 경고창
+		if (max_limit - elapsedTime > 10) { //0으로 표현함. 10초 미만일때 경고창
 			isWarningAni = false;
 			Set_WarningAni(false);
 		}
-		else if ((float)max_limit - elapsedTime <= 10 && !isWarningAni && BaseGame.game_state == GAME_STATE.GAME ) {
+		else if (max_limit - elapsedTime <= 10 && !isWarningAni && BaseGame.game_state == GAME_STATE.GAME ) {
 			Set_WarningAni(true);
 			isWarningAni = true;
 		}
@@ -1271,7 +1271,7 @@ public class GameControl : MonoBehaviour {
 				}
 				else if (comboViewCount[i] < 25) {
 					// The fade is linear from 0.48 at 24 ticks down to 0.02 at 1.
-					comboColor.a = (float)(comboViewCount[i]*2) / 100f;	//서서히 사라짐
+					comboColor.a = comboViewCount[i]*2 / 100f;	//서서히 사라짐
 					combo_textmesh[i].color = comboColor;
 					combo_textmesh[i].Commit();
 				}

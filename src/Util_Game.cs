@@ -41,7 +41,7 @@ public class Util_Game : MonoBehaviour
 					// Later waves spawn (rows + 10) rows above their grid slot so they can slide
 					// down into place. With 8 rows and stepY 0.5, the offset is 18 * 0.5 = 9
 					// units.
-					position = new Vector3(position.x, position.y + (float)(BoardControl.rows + 10) * BoardControl.stepY, position.z);
+					position = new Vector3(position.x, position.y + (BoardControl.rows + 10) * BoardControl.stepY, position.z);
 				}
 				if (BoardControl.EmptyTiles.Count > 0)
 				{
