@@ -476,8 +476,8 @@ public class BoardControl : MonoBehaviour {
 	}
 	
 	private void Instantiate_Gameitem(int _index){
-		GameObject obj  = Instantiate(Item_Prefabs) as GameObject;
-		ItemTile data = new ItemTile(obj, ITEM_KIND.NULL);			
+		GameObject itemObj  = Instantiate(Item_Prefabs) as GameObject;
+		ItemTile data = new ItemTile(itemObj, ITEM_KIND.NULL);			
 		itemEmptyList.Add(data);
 		// _index has to equal the list count before the Add, or this parents the wrong item.
 		itemEmptyList[_index].Itemobj.transform.parent = ParentGameObject.transform;		
@@ -742,16 +742,16 @@ public class BoardControl : MonoBehaviour {
 	/// Returns the first active ball. It falls back to 0 when none is active.
 	/// </summary>
 	public int Check_MainBallIndex(){
-		int temp=0;
+		int mainIndex=0;
 		for ( int i=0; i<ball_maxcount;i++ ){
 			if ( ballList[i].Get_Active() ){
 				
-				temp = i;
+				mainIndex = i;
 				break;
 			}
 		}
 
-		return temp;
+		return mainIndex;
 	}
 	
 	public void Set_FireBallControl(bool _isset){

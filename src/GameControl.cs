@@ -429,12 +429,12 @@ public class GameControl : MonoBehaviour {
 	// 버튼 slate 상태 변경
 	// </summary>
 	void View_PauseButton(bool _isView) {
-		GameObject obj = GameObject.Find("04_pause_button");
+		GameObject obj_pause = GameObject.Find("04_pause_button");
 		if (_isView) {
-			obj.renderer.enabled = true;
+			obj_pause.renderer.enabled = true;
 		}
 		else {
-			obj.renderer.enabled = false;
+			obj_pause.renderer.enabled = false;
 		}
 	}
 
@@ -1099,15 +1099,15 @@ public class GameControl : MonoBehaviour {
 	/// 시계 화살표 workin
 	/// </summary>
 	private void Set_HPEffect(bool _isView) {
-		GameObject obj  = GameObject.Find("05_game_life_effect");
+		GameObject obj_life_effect  = GameObject.Find("05_game_life_effect");
 		if (_isView) {
-			iTween.RotateTo (obj, iTween.Hash ("z", 180, "time", 2, "easeType", "linear", "looptype", "pingPong"));
-			obj.ScaleTo(new Vector3(0.7f, 0.7f, 1f), 0.6f, 0, EaseType.linear, LoopType.pingPong);
+			iTween.RotateTo (obj_life_effect, iTween.Hash ("z", 180, "time", 2, "easeType", "linear", "looptype", "pingPong"));
+			obj_life_effect.ScaleTo(new Vector3(0.7f, 0.7f, 1f), 0.6f, 0, EaseType.linear, LoopType.pingPong);
 		}
 		else {
 			// Stops every iTween on the clock effect. The loop repeats the same stop twice.
-			for (int ibonus=0; ibonus<2; ibonus++) {
-				iTween.Stop (obj);
+			for (int i=0; i<2; i++) {
+				iTween.Stop (obj_life_effect);
 			}
 		}
 	}
