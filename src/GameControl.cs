@@ -429,12 +429,12 @@ public class GameControl : MonoBehaviour {
 	// 버튼 slate 상태 변경
 	// </summary>
 	void View_PauseButton(bool _isView) {
-		GameObject obj = GameObject.Find("04_pause_button");
+		GameObject obj_pause = GameObject.Find("04_pause_button");
 		if (_isView) {
-			obj.renderer.enabled = true;
+			obj_pause.renderer.enabled = true;
 		}
 		else {
-			obj.renderer.enabled = false;
+			obj_pause.renderer.enabled = false;
 		}
 	}
 
@@ -924,7 +924,7 @@ public class GameControl : MonoBehaviour {
 		//게이지 포지션 제어한다.
 		hp_slider = GameObject.Find("05_hp_progress").GetComponent<UISlider>();
 		//초로 나누어서 결과 값을 구한다.
-		float val = (float)( (float)max_limit / (float)maxtime );
+		float val = (float)max_limit / maxtime;
 		hp_slider.transform.localScale = new Vector3(val, 1f, 1f);
 		
 		elapsedTime =  0;	//지나간 시간
@@ -984,7 +984,7 @@ public class GameControl : MonoBehaviour {
 		else {
 			// When time runs out, every ball still in play (ball_1 to ball_5) is missed. The
 			// revival paths below run in the same frame.
-			if ((float)max_limit - elapsedTime <= 0) {
+			if (max_limit - elapsedTime <= 0) {
 				GameObject[] balls = new GameObject[5];
 				for (int i=0; i<5; i++) {
 					balls[i] = GameObject.Find("ball_"+(i+1));
@@ -1030,11 +1030,11 @@ public class GameControl : MonoBehaviour {
 
 		// Ten seconds or less remaining starts the warning, and only in GAME. The isWarningAni
 		// flag keeps it from restarting every frame.
-		if ((float)max_limit - elapsedTime > 10) { //0으로 표현함. 10초 미만일때 경고창
+		if (max_limit - elapsedTime > 10) { //0으로 표현함. 10초 미만일때 경고창
 			isWarningAni = false;
 			Set_WarningAni(false);
 		}
-		else if ((float)max_limit - elapsedTime <= 10 && !isWarningAni && BaseGame.game_state == GAME_STATE.GAME ) {
+		else if (max_limit - elapsedTime <= 10 && !isWarningAni && BaseGame.game_state == GAME_STATE.GAME ) {
 			Set_WarningAni(true);
 			isWarningAni = true;
 		}
@@ -1099,15 +1099,15 @@ public class GameControl : MonoBehaviour {
 	/// 시계 화살표 workin
 	/// </summary>
 	private void Set_HPEffect(bool _isView) {
-		GameObject obj  = GameObject.Find("05_game_life_effect");
+		GameObject obj_life_effect  = GameObject.Find("05_game_life_effect");
 		if (_isView) {
-			iTween.RotateTo (obj, iTween.Hash ("z", 180, "time", 2, "easeType", "linear", "looptype", "pingPong"));
-			obj.ScaleTo(new Vector3(0.7f, 0.7f, 1f), 0.6f, 0, EaseType.linear, LoopType.pingPong);
+			iTween.RotateTo (obj_life_effect, iTween.Hash ("z", 180, "time", 2, "easeType", "linear", "looptype", "pingPong"));
+			obj_life_effect.ScaleTo(new Vector3(0.7f, 0.7f, 1f), 0.6f, 0, EaseType.linear, LoopType.pingPong);
 		}
 		else {
 			// Stops every iTween on the clock effect. The loop repeats the same stop twice.
-			for (int ibonus=0; ibonus<2; ibonus++) {
-				iTween.Stop (obj);
+			for (int i=0; i<2; i++) {
+				iTween.Stop (obj_life_effect);
 			}
 		}
 	}
@@ -1271,7 +1271,7 @@ public class GameControl : MonoBehaviour {
 				}
 				else if (comboViewCount[i] < 25) {
 					// The fade is linear from 0.48 at 24 ticks down to 0.02 at 1.
-					comboColor.a = (float)(comboViewCount[i]*2) / 100f;	//서서히 사라짐
+					comboColor.a = comboViewCount[i]*2 / 100f;	//서서히 사라짐
 					combo_textmesh[i].color = comboColor;
 					combo_textmesh[i].Commit();
 				}
