@@ -85,8 +85,7 @@ public class bar_ready_script : MonoBehaviour
 		// select_chr plus one.
 		string[]	str = {"1" , "1", "1"};
 		
-		string	name = "chr"+(BaseGame.select_chr+1) +"_ready_" + str[(int)State]; 
-		return	name;	
+		return	"chr"+(BaseGame.select_chr+1) +"_ready_" + str[(int)State];
 	}
 	
 	void	Set_ReadyState(	READY_STATE	_state	)

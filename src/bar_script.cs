@@ -75,14 +75,12 @@ public class bar_script : MonoBehaviour
     
     string Get_EffectName(int _index)
     {
-        string str = "hero" + (BaseGame.select_chr + 1) + "_body_move_" + (_index + 3);
-        return str;
+        return "hero" + (BaseGame.select_chr + 1) + "_body_move_" + (_index + 3);
     }
     
     string Get_DieImageName(int _index)
     {
-        string str = "hero" + (BaseGame.select_chr + 1) + "_head_die_" + (_index + 2);
-        return str;
+        return "hero" + (BaseGame.select_chr + 1) + "_head_die_" + (_index + 2);
     }
     
     public void GetCoinEff()
@@ -121,15 +119,13 @@ public class bar_script : MonoBehaviour
     {
         string[] head_anitype = new string[5] { "normal", "small", "large", "die", "long" };
         string[] head_anistate = new string[3] { "0", "1", "1" };
-        string str = "chr" + (BaseGame.select_chr + 1) + "_head_" + head_anitype[(int)Type] + "_" + head_anistate[(int)State];
-        return str;
+        return "chr" + (BaseGame.select_chr + 1) + "_head_" + head_anitype[(int)Type] + "_" + head_anistate[(int)State];
     }
     
     string Get_BodyAniName(BAR_STATE State)
     {
         string[] body_anistate = new string[3] { "0", "1", "2" };
-        string str = "chr" + (BaseGame.select_chr + 1) + "_body_" + body_anistate[(int)State];
-        return str;
+        return "chr" + (BaseGame.select_chr + 1) + "_body_" + body_anistate[(int)State];
     }
     
     public void Init_Bar()

@@ -21,8 +21,7 @@ public class block_script : MonoBehaviour
         // Kind indices 0 and 1 share the sprite set "01".
         string[] ani_type = new string[12] { "01", "01", "02", "03", "04", "05", "06", "07", "08", "09", "10", "11" };
         string[] ani_state = new string[] { "00", "01", "02" };
-        string str = "block_" + ani_type[(int)Type] + "_" + ani_state[(int)State];
-        return str;
+        return "block_" + ani_type[(int)Type] + "_" + ani_state[(int)State];
     }
     
     private void Change_State(BLOCK_KIND _type, TILE_STATE _state)

@@ -61,9 +61,7 @@ public class item_script : MonoBehaviour
 			"00", "01", "02"
 		};
 		
-		string Name = "item_" + EString[(int)Type] + "_" + SString[(int)State];
-
-		return Name;
+		return "item_" + EString[(int)Type] + "_" + SString[(int)State];
 	}
 	
 	//Click으로 만들었을 경우.

@@ -165,9 +165,6 @@ public class nextTarget_script : MonoBehaviour {
 		}
 		
 		// The bytes are read as UTF-16 little-endian, two bytes per character.
-		string intCSharp = System.Text.Encoding.Unicode.GetString(bytes);
-		
-		         
-		return intCSharp;
+		return System.Text.Encoding.Unicode.GetString(bytes);
 	}
 }

@@ -59,8 +59,7 @@ public class padgune_script : MonoBehaviour
 				GameObject newbullet = Instantiate( bullet_prefabs ) as GameObject;
 				newbullet.transform.parent = bullet_parent.transform;
 				
-				bullet_script bullt = newbullet.GetComponent<bullet_script>();
-				bulletList.Add(bullt);
+				bulletList.Add(newbullet.GetComponent<bullet_script>());
 				bulletList[i].Set_Create();	
 			}	
 		}

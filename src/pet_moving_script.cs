@@ -29,8 +29,7 @@ public class pet_moving_script : MonoBehaviour
 			p += 0.3f;				
 		}
 
-		float Dis =	hero.transform.localPosition.z;
-		depth = Dis;
+		depth = hero.transform.localPosition.z;
 			
 		// Closes 15% of the gap to a point 60 units right of the paddle each frame.
 		float size = ( 0.15f * ( ( hero.transform.localPosition.x+60) - gameObject.transform.localPosition.x ) );			

@@ -106,9 +106,7 @@ public class pet_script : MonoBehaviour
 		// Indexes both arrays by enum value. PET_KIND must stay within 0..3 and PET_STATE within
 		// 0..7, in the order READY1, READY2, IDLE, MOVE, ACTION1..4. PET_KIND.NULL must never
 		// reach here.
-		string _name = "pet_" + str_Number[ (int)_type ] + "_" + str_State[ (int)_state ];
-		
-		return _name;
+		return "pet_" + str_Number[ (int)_type ] + "_" + str_State[ (int)_state ];
 	}
 
 	string Get_EffectName(PET_STATE _state)
@@ -116,9 +114,7 @@ public class pet_script : MonoBehaviour
 		// This array has only six entries, so any state past index 5 would throw.
 		string[] effect_name = { " ", " ", " ", "pet4_eff_1", "pet4_eff_2", "pet4_eff_3" };
 		
-		string _name = effect_name[ (int)_state ];
-
-		return _name;
+		return effect_name[ (int)_state ];
 	}
 
 	public void Set_PetCreate(PET_KIND _type)

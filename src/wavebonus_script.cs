@@ -99,8 +99,7 @@ public class wavebonus_script : MonoBehaviour {
 	/// The closing step is driven by a wave_end event frame in the panel clip, not by a timer.
 	/// </summary>
 	private void Delegate_WavePanelAniEvent(tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int frameNum) {
-		string _event = frame.eventInfo;
-		switch (_event) {
+		switch (frame.eventInfo) {
 		case "wave_end":
 			Set_WavePanelAction(false);
 			break;
