@@ -29,7 +29,7 @@ public class WarningWall : MonoBehaviour {
 				gameObject.renderer.material.color=c;
 
 				// Each show restarts the fade at 100/255 alpha.
-				c.a=(float)(100f/255);
+				c.a=100f/255;
 				mSpr.color=c;
 
 				mTime=Time.time;

@@ -35,7 +35,7 @@ public class block_script : MonoBehaviour
         myTransform = transform;
         Set_Active(true);
         Change_State(Type, TILE_STATE.IDLE);
-        myPosition = (Vector2)_position;
+        myPosition = _position;
         transform.localPosition = new Vector3(myPosition.x, myPosition.y, BoardControl.startPosition.z);
         transform.localScale = BoardControl.generalScale;
         this.Wave = _playwave;
@@ -256,7 +256,7 @@ public class block_script : MonoBehaviour
         {
             // The break sound is chosen by kind offset from SFX_BLOCKBREAK_01. It assumes kind
             // values start at 1 and are laid out in the same order as the sounds.
-            BaseGame.sound.Play_MultySound((CM_SOUND)(CM_SOUND.SFX_BLOCKBREAK_01 + ((int)Type - 1)));
+            BaseGame.sound.Play_MultySound(CM_SOUND.SFX_BLOCKBREAK_01 + ((int)Type - 1));
         }
     }
     public void Init_NoBreakTile()

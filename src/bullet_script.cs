@@ -35,7 +35,7 @@ public class bullet_script : MonoBehaviour
 
 	public void Set_Create()
 	{
-		myTransform = (Transform)transform;
+		myTransform = transform;
 		Set_Active(false, false);
 	}
 	public void Set_Active( bool _isset, bool _isleft )

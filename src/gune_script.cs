@@ -236,7 +236,7 @@ public class gune_script : MonoBehaviour
 		case GUNE_STATE.START1:
 		case GUNE_STATE.START2:
 			// Relies on START2 and GUNE directly following START1 in GUNE_STATE.
-			Change_State((GUNE_STATE)((int)m_step+1));
+			Change_State(m_step+1);
 			break;
 		}
 	}

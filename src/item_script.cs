@@ -266,8 +266,8 @@ public class item_script : MonoBehaviour
 	void Update_BonusItem()
 	{
 		//보너스 아이템에만 적용되는 것이닷!
-		if( (int)itemtype < (int)ITEM_KIND.BONUS_1 || 
-		   (int)itemtype > (int)ITEM_KIND.BONUS_8 )
+		if( itemtype < ITEM_KIND.BONUS_1 || 
+		   itemtype > ITEM_KIND.BONUS_8 )
 		   return;
 		
 		if( isBonusItem == true )

@@ -539,7 +539,7 @@ public class pet_script : MonoBehaviour
 
 				// This relies on the SFX_PET1.. sounds being declared in the same order as
 				// PET_KIND. It assumes RABBIT is 0, so RABBIT plays SFX_PET1.
-				BaseGame.sound.Play_MultySound((CM_SOUND)((int)CM_SOUND.SFX_PET1 + (int)pet_type));
+				BaseGame.sound.Play_MultySound(CM_SOUND.SFX_PET1 + (int)pet_type);
 			}
 		}
 	}
@@ -591,7 +591,7 @@ public class pet_script : MonoBehaviour
 			{
 				// IDLE plus Random.Range(0, 2) picks IDLE or MOVE. The int overload excludes the
 				// upper bound, so this relies on MOVE directly following IDLE in PET_STATE.
-				_state = (PET_STATE)( PET_STATE.IDLE +  Random.Range(0, 2) );
+				_state = PET_STATE.IDLE + Random.Range(0, 2);
 			}
 			Set_StateAction(_state);
 		}

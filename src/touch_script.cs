@@ -175,7 +175,7 @@ public class touch_script : MonoBehaviour
                 Click_LeftArrow();
             }
         }
-		else if((int)BaseGame.game_state >= (int)GAME_STATE.READY && (int)BaseGame.game_state <= (int)GAME_STATE.GET)
+		else if(BaseGame.game_state >= GAME_STATE.READY && BaseGame.game_state <= GAME_STATE.GET)
         {
             if (bar_ui_transform != null)
             {
@@ -249,7 +249,7 @@ public class touch_script : MonoBehaviour
                 
 			}
 
-			if((int)touch_control == (int)OPTION_CONTRL.BUTTON)
+			if(touch_control == OPTION_CONTRL.BUTTON)
 			{
 				m_direct = TOUCH_DIRECT.NULL;
 			}
