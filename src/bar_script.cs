@@ -390,15 +390,15 @@ public class bar_script : MonoBehaviour
         // with level above 0 each add their bonus seconds.
         bar_magnetic_Maxcount = 7;
         
-        if (BaseGame.select_chr == 2 && SaveLoad.instance.chr_skill4_level[2] > 1)
+        if (BaseGame.select_chr == (int)CHR_KIND.CHICKEN && SaveLoad.instance.chr_skill4_level[(int)CHR_KIND.CHICKEN] > 1)
         {
-            float _bonus = DataManager.instance.get_SubSkill4_value(2, SaveLoad.instance.chr_skill4_level[2]);
+            float _bonus = DataManager.instance.get_SubSkill4_value((int)CHR_KIND.CHICKEN, SaveLoad.instance.chr_skill4_level[(int)CHR_KIND.CHICKEN]);
             bar_magnetic_Maxcount += _bonus;
         }
         
-        if (BaseGame.select_pet == 3 && SaveLoad.instance.pet_level[3] > 0)
+        if (BaseGame.select_pet == (int)SHOP_PET.PET_FIREWOOD && SaveLoad.instance.pet_level[(int)SHOP_PET.PET_FIREWOOD] > 0)
         {
-            float _bonus = DataManager.instance.Get_PetStat(3, SaveLoad.instance.pet_level[3]);
+            float _bonus = DataManager.instance.Get_PetStat((int)SHOP_PET.PET_FIREWOOD, SaveLoad.instance.pet_level[(int)SHOP_PET.PET_FIREWOOD]);
             bar_magnetic_Maxcount += _bonus;
         }
         
@@ -595,10 +595,10 @@ public class bar_script : MonoBehaviour
         
         if (_isView)
         {
-            if (BaseGame.screenSize > 16)
+            if (BaseGame.screenSize > SCREEN_SIZE.HEIGHT_16_9)
             {
                 obj_die_action.transform.position = new Vector3(0, -130, obj_die_action.transform.position.z);
-            }else if(BaseGame.screenSize == 16)
+            }else if(BaseGame.screenSize == SCREEN_SIZE.HEIGHT_16_9)
             {
                 obj_die_action.transform.position = new Vector3(0, 0, obj_die_action.transform.position.z);
             }else
@@ -628,10 +628,10 @@ public class bar_script : MonoBehaviour
                 break;
             case 1:
                 transform.position = BoardControl.endPosition;
-                if (BaseGame.screenSize > 16)
+                if (BaseGame.screenSize > SCREEN_SIZE.HEIGHT_16_9)
                 {
                     obj_die_action.transform.position = new Vector3(0, -130, obj_die_action.transform.position.z);
-                }else if(BaseGame.screenSize == 16)
+                }else if(BaseGame.screenSize == SCREEN_SIZE.HEIGHT_16_9)
                 {
                     obj_die_action.transform.position = new Vector3(0, 0, obj_die_action.transform.position.z);
                 }else

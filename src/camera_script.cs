@@ -34,8 +34,8 @@ public class camera_script : MonoBehaviour
 
 	private void Update()
 	{
-		// The value 0 is taken to be MENU_STEP.NULL, which Init_Value uses as the idle state.
-		if (nextstep != 0)
+		// MENU_STEP.NULL is the idle state that Init_Value sets.
+		if (nextstep != MENU_STEP.NULL)
 		{
 			float num = Time.time - startTime;
 			if (num > nextDelayTime)

@@ -79,7 +79,7 @@ public class padgune_script : MonoBehaviour
 				{
 					// Pet 7 at a nonzero level picks a level-specific clip, e.g. level 2 plays
 					// "paddle_gune_shot2", which must exist in the library.
-					if(BaseGame.select_pet == 7 && SaveLoad.instance.pet_level[7] > 0)
+					if(BaseGame.select_pet == (int)SHOP_PET.PET_LION && SaveLoad.instance.pet_level[(int)SHOP_PET.PET_LION] > 0)
 					{
 						m_gune[i].Play("paddle_gune_shot" + SaveLoad.instance.pet_level[BaseGame.select_pet] );
 					}

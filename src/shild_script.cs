@@ -66,9 +66,9 @@ public class shild_script : MonoBehaviour {
 	void initShild() {
 		float hieht = 0;
 		// All three screen sizes currently resolve to the same height of -325.
-		if(BaseGame.screenSize > 16) {
+		if(BaseGame.screenSize > SCREEN_SIZE.HEIGHT_16_9) {
 			hieht = -325;
-		} else if(BaseGame.screenSize == 16) {
+		} else if(BaseGame.screenSize == SCREEN_SIZE.HEIGHT_16_9) {
 			hieht = -325;
 		} else {
 			hieht = -325;

@@ -50,7 +50,7 @@ public class touch_script : MonoBehaviour
 		m_direct = TOUCH_DIRECT.NULL;
 
 		// A stored 0 shows the button panel; any other value shows the touch panel.
-		if((int)touch_control == 0)
+		if(touch_control == OPTION_CONTRL.BUTTON)
 		{
 			Util.Move_Panel("60_button_img", true);
 			Util.Move_Panel("61_touch_img", false);
@@ -289,7 +289,7 @@ public class touch_script : MonoBehaviour
 		// A cancelled touch clears the press without launching any ball.
 		mouseDown = false;
 
-		if((int)touch_control == 0)
+		if(touch_control == OPTION_CONTRL.BUTTON)
 		{
 			m_direct = TOUCH_DIRECT.NULL;
 		}

@@ -56,13 +56,13 @@ public class wavebonus_script : MonoBehaviour {
 
 			// Pet 1 adds score and pet 2 adds gold, each only when that pet is selected and
 			// levelled above zero; the stat is truncated to int.
-			if (BaseGame.select_pet == 1 && SaveLoad.instance.pet_level [1] > 0) {
-				float _val = DataManager.instance.Get_PetStat(1, SaveLoad.instance.pet_level [1]);
+			if (BaseGame.select_pet == (int)SHOP_PET.PET_BEACHBALL && SaveLoad.instance.pet_level [(int)SHOP_PET.PET_BEACHBALL] > 0) {
+				float _val = DataManager.instance.Get_PetStat((int)SHOP_PET.PET_BEACHBALL, SaveLoad.instance.pet_level [(int)SHOP_PET.PET_BEACHBALL]);
 				Debug.Log("PET_BEACHBALL  =" + (int)_val);
 				BaseGame.gamecontrol.Set_PlusGameScore((int)_val);
 			}
-			if (BaseGame.select_pet == 2 && SaveLoad.instance.pet_level [2] > 0) {
-				float _val = DataManager.instance.Get_PetStat(2, SaveLoad.instance.pet_level [2]);
+			if (BaseGame.select_pet == (int)SHOP_PET.PET_BRIEFS && SaveLoad.instance.pet_level [(int)SHOP_PET.PET_BRIEFS] > 0) {
+				float _val = DataManager.instance.Get_PetStat((int)SHOP_PET.PET_BRIEFS, SaveLoad.instance.pet_level [(int)SHOP_PET.PET_BRIEFS]);
 				Debug.Log("PET_BRIEFS  =" + (int)_val);
 				BaseGame.gamecontrol.Set_PlusGameGold((int)_val);
 			}
