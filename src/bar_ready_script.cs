@@ -53,7 +53,7 @@ public class bar_ready_script : MonoBehaviour
 	
 	Vector3[]	Get_PassData1(GameObject	_obj)
 	{
-		int	num = 0;
+		int	index = 0;
 		Transform[]	tr = _obj.GetComponentsInChildren<Transform>();
 		int	cnt = tr.Length;
 		
@@ -70,8 +70,8 @@ public class bar_ready_script : MonoBehaviour
 				// Path points take this object's z so the jump tween stays in its own depth plane.
 				pos.z = transform.position.z;
 				
-				vec[num] = pos;
-				num++;
+				vec[index] = pos;
+				index++;
 			}
 		}
 		

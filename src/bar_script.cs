@@ -95,9 +95,9 @@ public class bar_script : MonoBehaviour
 		getEff.color = new Color(1.0f,1.0f,1.0f,0f);		
 	}
     
-    public void count(int num)
+    public void count(int _number)
     {
-    	switch(num)
+    	switch(_number)
     	{
     		case 0:
 		        continueEff.color = new Color(1.0f,1.0f,1.0f,0f);    		
@@ -521,8 +521,8 @@ public class bar_script : MonoBehaviour
         {
             // Auto-move snaps the bar's x to the main ball each frame. It assumes ball_mainIndex
             // is valid within ballList.
-            float balldata = BaseGame.boardcontrol.ballList[BaseGame.boardcontrol.ball_mainIndex].gameObject.transform.position.x;
-            obj_player.position = new Vector3(balldata, obj_player.position.y, obj_player.position.z);            
+            float ballX = BaseGame.boardcontrol.ballList[BaseGame.boardcontrol.ball_mainIndex].gameObject.transform.position.x;
+            obj_player.position = new Vector3(ballX, obj_player.position.y, obj_player.position.z);            
         }
     }
     

@@ -30,19 +30,19 @@ public class block_script : MonoBehaviour
         animSprite.Play(Get_AniName(Type, _state));
     }
     
-    public void Set_TileCreate(BLOCK_KIND Type, ITEM_KIND item, int _playwave, Vector3 _position)
+    public void Set_TileCreate(BLOCK_KIND _type, ITEM_KIND _item, int _playwave, Vector3 _position)
     {
         myTransform = transform;
         Set_Active(true);
-        Change_State(Type, TILE_STATE.IDLE);
+        Change_State(_type, TILE_STATE.IDLE);
         myPosition = _position;
         transform.localPosition = new Vector3(myPosition.x, myPosition.y, BoardControl.startPosition.z);
         transform.localScale = BoardControl.generalScale;
         this.Wave = _playwave;
-        myItemkind = item;
+        myItemkind = _item;
     }
     
-    public void Set_TileCreate(BLOCK_KIND Type)
+    public void Set_TileCreate(BLOCK_KIND _type)
     {
         if (animSprite == null)
         {
@@ -56,7 +56,7 @@ public class block_script : MonoBehaviour
         Set_Active(false);
 
         myItemkind = ITEM_KIND.NULL;
-        Change_State(Type, TILE_STATE.IDLE);
+        Change_State(_type, TILE_STATE.IDLE);
     }
     
     public void Set_Active(bool _isActive)

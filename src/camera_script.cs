@@ -37,8 +37,8 @@ public class camera_script : MonoBehaviour
 		// MENU_STEP.NULL is the idle state that Init_Value sets.
 		if (nextstep != MENU_STEP.NULL)
 		{
-			float num = Time.time - startTime;
-			if (num > nextDelayTime)
+			float elapsed = Time.time - startTime;
+			if (elapsed > nextDelayTime)
 			{
 				fadeout();
 				Process_NextStep();

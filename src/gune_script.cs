@@ -105,11 +105,11 @@ public class gune_script : MonoBehaviour
 	{
 		return m_step;
 	}
-	void Change_State( GUNE_STATE _index )
+	void Change_State( GUNE_STATE _state )
 	{
-		m_step = _index;
+		m_step = _state;
 
-		switch( _index )
+		switch( _state )
 		{
 		case GUNE_STATE.START1:
 			{

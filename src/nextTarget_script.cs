@@ -144,23 +144,23 @@ public class nextTarget_script : MonoBehaviour {
         }
     }
 
-	private string get10IntTo2String(int num)
+	private string get10IntTo2String(int code)
 	{
 		// Binary text is padded to at least 8 digits and to an even length, then cut into 8-bit
 		// bytes. Leftover bits past a multiple of 8 are dropped. For example, 65 gives "01000001",
 		// which is one byte.
-		string p = System.Convert.ToString(num, 2).PadLeft(8, '0');
+		string bits = System.Convert.ToString(code, 2).PadLeft(8, '0');
 		
 		// 홀수잘못 표현된 경우 패딩 
-		if (p.Length % 2 == 1) {
-			p = "0"+p;
+		if (bits.Length % 2 == 1) {
+			bits = "0"+bits;
 		}
 		
-		int byteSize = p.Length / 8;
+		int byteSize = bits.Length / 8;
 		byte[] bytes = new byte[byteSize];
 		
 		for (int i = 0; i < byteSize; i++) {
-			string i8bit = p.Substring(i*8, 8);
+			string i8bit = bits.Substring(i*8, 8);
 			bytes[i] = (byte)System.Convert.ToInt32(i8bit, 2);
 		}
 		

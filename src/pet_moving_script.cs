@@ -4,12 +4,12 @@ public class pet_moving_script : MonoBehaviour
 {
 	public GameObject hero;
 	bool down;
-	float p;
+	float posY;
 	float depth;
 	
 	void Start ()
 	{
-		p = gameObject.transform.localPosition.y;		
+		posY = gameObject.transform.localPosition.y;		
 		down = true;
 	}
 	void Awake()
@@ -23,20 +23,20 @@ public class pet_moving_script : MonoBehaviour
 		// Bobs 0.3 units per frame between about -378 and -358 in local y, so speed depends on
 		// frame rate.
 		if (down) {		
-			p -= 0.3f;
+			posY -= 0.3f;
 		} 
 		else {		
-			p += 0.3f;				
+			posY += 0.3f;				
 		}
 
 		depth = hero.transform.localPosition.z;
 			
 		// Closes 15% of the gap to a point 60 units right of the paddle each frame.
-		float size = ( 0.15f * ( ( hero.transform.localPosition.x+60) - gameObject.transform.localPosition.x ) );			
+		float stepX = ( 0.15f * ( ( hero.transform.localPosition.x+60) - gameObject.transform.localPosition.x ) );			
 		
 		
 		// Placed one unit in front of the paddle in z.
-		gameObject.transform.localPosition = new Vector3(gameObject.transform.localPosition.x + size, p, depth - 1.0f );
+		gameObject.transform.localPosition = new Vector3(gameObject.transform.localPosition.x + stepX, posY, depth - 1.0f );
 				
 		if (gameObject.transform.localPosition.y < -378) {
 			down = false;

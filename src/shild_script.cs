@@ -9,7 +9,7 @@ public class shild_script : MonoBehaviour {
 	private tk2dAnimatedSprite worm;
 	private float timer;
 	public GameObject back;
-	private int vec = 1;
+	private int direction = 1;
 
 	void Start () {
 		worm = GameObject.Find ("worm_ani").GetComponent<tk2dAnimatedSprite>();
@@ -91,10 +91,10 @@ public class shild_script : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Each walk clip moves the worm 0.062 units; vec 1 steps left, -1 steps right.
+	/// Each walk clip moves the worm 0.062 units; direction 1 steps left, -1 steps right.
 	/// </summary>
 	void wormAni_CompleteDelegate(tk2dAnimatedSprite sprite, int clipId) {
-		if(vec == 1) {
+		if(direction == 1) {
 			worm.transform.localPosition = new Vector3 (worm.transform.localPosition.x - 62f/1000, worm.transform.localPosition.y, worm.transform.localPosition.z);
 		} else {
 			worm.transform.localPosition = new Vector3 (worm.transform.localPosition.x + 62f/1000, worm.transform.localPosition.y, worm.transform.localPosition.z);
@@ -104,11 +104,11 @@ public class shild_script : MonoBehaviour {
 		// Direction flips past -0.28 or 0.35, mirroring the sprite through its x scale so it faces
 		// the new way.
 		if(worm.transform.localPosition.x < -0.28) {
-			vec = -1;
+			direction = -1;
 			worm.transform.localScale = new Vector3(-1,1,1);
 		}
 		if(worm.transform.localPosition.x > 0.35) {
-			vec = 1;
+			direction = 1;
 			worm.transform.localScale = new Vector3(1,1,1);
 		}
 	}

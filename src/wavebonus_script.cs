@@ -47,12 +47,12 @@ public class wavebonus_script : MonoBehaviour {
 			// Hero sprite names are one-based, so select_chr 0 maps to hero_1.
 			m_icon_sprite.spriteId = m_icon_sprite.GetSpriteIdByName ("hero_" + (BaseGame.select_chr + 1));
 
-			int _in = BaseGame.playwavelevel;
+			int _wave = BaseGame.playwavelevel;
 			// Wave level is capped at 11, matching the last wave_N sprite.
-			if(_in > 11) _in =11;
-			m_bonus_sprite.spriteId = m_bonus_sprite.GetSpriteIdByName("wave_" + _in);
+			if(_wave > 11) _wave =11;
+			m_bonus_sprite.spriteId = m_bonus_sprite.GetSpriteIdByName("wave_" + _wave);
 			/////
-			BaseGame.gamecontrol.Set_PlusGameScore((_in-1)*10000);
+			BaseGame.gamecontrol.Set_PlusGameScore((_wave-1)*10000);
 
 			// Pet 1 adds score and pet 2 adds gold, each only when that pet is selected and
 			// levelled above zero; the stat is truncated to int.
