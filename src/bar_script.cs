@@ -75,14 +75,12 @@ public class bar_script : MonoBehaviour
     
     string Get_EffectName(int _index)
     {
-        string str = "hero" + (BaseGame.select_chr + 1) + "_body_move_" + (_index + 3);
-        return str;
+        return "hero" + (BaseGame.select_chr + 1) + "_body_move_" + (_index + 3);
     }
     
     string Get_DieImageName(int _index)
     {
-        string str = "hero" + (BaseGame.select_chr + 1) + "_head_die_" + (_index + 2);
-        return str;
+        return "hero" + (BaseGame.select_chr + 1) + "_head_die_" + (_index + 2);
     }
     
     public void GetCoinEff()
@@ -97,9 +95,9 @@ public class bar_script : MonoBehaviour
 		getEff.color = new Color(1.0f,1.0f,1.0f,0f);		
 	}
     
-    public void count(int num)
+    public void count(int _number)
     {
-    	switch(num)
+    	switch(_number)
     	{
     		case 0:
 		        continueEff.color = new Color(1.0f,1.0f,1.0f,0f);    		
@@ -121,15 +119,13 @@ public class bar_script : MonoBehaviour
     {
         string[] head_anitype = new string[5] { "normal", "small", "large", "die", "long" };
         string[] head_anistate = new string[3] { "0", "1", "1" };
-        string str = "chr" + (BaseGame.select_chr + 1) + "_head_" + head_anitype[(int)Type] + "_" + head_anistate[(int)State];
-        return str;
+        return "chr" + (BaseGame.select_chr + 1) + "_head_" + head_anitype[(int)Type] + "_" + head_anistate[(int)State];
     }
     
     string Get_BodyAniName(BAR_STATE State)
     {
         string[] body_anistate = new string[3] { "0", "1", "2" };
-        string str = "chr" + (BaseGame.select_chr + 1) + "_body_" + body_anistate[(int)State];
-        return str;
+        return "chr" + (BaseGame.select_chr + 1) + "_body_" + body_anistate[(int)State];
     }
     
     public void Init_Bar()
@@ -394,15 +390,15 @@ public class bar_script : MonoBehaviour
         // with level above 0 each add their bonus seconds.
         bar_magnetic_Maxcount = 7;
         
-        if (BaseGame.select_chr == 2 && SaveLoad.instance.chr_skill4_level[2] > 1)
+        if (BaseGame.select_chr == (int)CHR_KIND.CHICKEN && SaveLoad.instance.chr_skill4_level[(int)CHR_KIND.CHICKEN] > 1)
         {
-            float _bonus = DataManager.instance.get_SubSkill4_value(2, SaveLoad.instance.chr_skill4_level[2]);
+            float _bonus = DataManager.instance.get_SubSkill4_value((int)CHR_KIND.CHICKEN, SaveLoad.instance.chr_skill4_level[(int)CHR_KIND.CHICKEN]);
             bar_magnetic_Maxcount += _bonus;
         }
         
-        if (BaseGame.select_pet == 3 && SaveLoad.instance.pet_level[3] > 0)
+        if (BaseGame.select_pet == (int)SHOP_PET.PET_FIREWOOD && SaveLoad.instance.pet_level[(int)SHOP_PET.PET_FIREWOOD] > 0)
         {
-            float _bonus = DataManager.instance.Get_PetStat(3, SaveLoad.instance.pet_level[3]);
+            float _bonus = DataManager.instance.Get_PetStat((int)SHOP_PET.PET_FIREWOOD, SaveLoad.instance.pet_level[(int)SHOP_PET.PET_FIREWOOD]);
             bar_magnetic_Maxcount += _bonus;
         }
         
@@ -525,8 +521,8 @@ public class bar_script : MonoBehaviour
         {
             // Auto-move snaps the bar's x to the main ball each frame. It assumes ball_mainIndex
             // is valid within ballList.
-            float balldata = BaseGame.boardcontrol.ballList[BaseGame.boardcontrol.ball_mainIndex].gameObject.transform.position.x;
-            obj_player.position = new Vector3(balldata, obj_player.position.y, obj_player.position.z);            
+            float ballX = BaseGame.boardcontrol.ballList[BaseGame.boardcontrol.ball_mainIndex].gameObject.transform.position.x;
+            obj_player.position = new Vector3(ballX, obj_player.position.y, obj_player.position.z);            
         }
     }
     
@@ -599,10 +595,10 @@ public class bar_script : MonoBehaviour
         
         if (_isView)
         {
-            if (BaseGame.screenSize > 16)
+            if (BaseGame.screenSize > SCREEN_SIZE.HEIGHT_16_9)
             {
                 obj_die_action.transform.position = new Vector3(0, -130, obj_die_action.transform.position.z);
-            }else if(BaseGame.screenSize == 16)
+            }else if(BaseGame.screenSize == SCREEN_SIZE.HEIGHT_16_9)
             {
                 obj_die_action.transform.position = new Vector3(0, 0, obj_die_action.transform.position.z);
             }else
@@ -632,10 +628,10 @@ public class bar_script : MonoBehaviour
                 break;
             case 1:
                 transform.position = BoardControl.endPosition;
-                if (BaseGame.screenSize > 16)
+                if (BaseGame.screenSize > SCREEN_SIZE.HEIGHT_16_9)
                 {
                     obj_die_action.transform.position = new Vector3(0, -130, obj_die_action.transform.position.z);
-                }else if(BaseGame.screenSize == 16)
+                }else if(BaseGame.screenSize == SCREEN_SIZE.HEIGHT_16_9)
                 {
                     obj_die_action.transform.position = new Vector3(0, 0, obj_die_action.transform.position.z);
                 }else

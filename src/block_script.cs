@@ -21,8 +21,7 @@ public class block_script : MonoBehaviour
         // Kind indices 0 and 1 share the sprite set "01".
         string[] ani_type = new string[12] { "01", "01", "02", "03", "04", "05", "06", "07", "08", "09", "10", "11" };
         string[] ani_state = new string[] { "00", "01", "02" };
-        string str = "block_" + ani_type[(int)Type] + "_" + ani_state[(int)State];
-        return str;
+        return "block_" + ani_type[(int)Type] + "_" + ani_state[(int)State];
     }
     
     private void Change_State(BLOCK_KIND _type, TILE_STATE _state)
@@ -31,19 +30,19 @@ public class block_script : MonoBehaviour
         animSprite.Play(Get_AniName(Type, _state));
     }
     
-    public void Set_TileCreate(BLOCK_KIND Type, ITEM_KIND item, int _playwave, Vector3 _position)
+    public void Set_TileCreate(BLOCK_KIND _type, ITEM_KIND _item, int _playwave, Vector3 _position)
     {
         myTransform = transform;
         Set_Active(true);
-        Change_State(Type, TILE_STATE.IDLE);
-        myPosition = (Vector2)_position;
+        Change_State(_type, TILE_STATE.IDLE);
+        myPosition = _position;
         transform.localPosition = new Vector3(myPosition.x, myPosition.y, BoardControl.startPosition.z);
         transform.localScale = BoardControl.generalScale;
         this.Wave = _playwave;
-        myItemkind = item;
+        myItemkind = _item;
     }
     
-    public void Set_TileCreate(BLOCK_KIND Type)
+    public void Set_TileCreate(BLOCK_KIND _type)
     {
         if (animSprite == null)
         {
@@ -57,7 +56,7 @@ public class block_script : MonoBehaviour
         Set_Active(false);
 
         myItemkind = ITEM_KIND.NULL;
-        Change_State(Type, TILE_STATE.IDLE);
+        Change_State(_type, TILE_STATE.IDLE);
     }
     
     public void Set_Active(bool _isActive)
@@ -257,7 +256,7 @@ public class block_script : MonoBehaviour
         {
             // The break sound is chosen by kind offset from SFX_BLOCKBREAK_01. It assumes kind
             // values start at 1 and are laid out in the same order as the sounds.
-            BaseGame.sound.Play_MultySound((CM_SOUND)(CM_SOUND.SFX_BLOCKBREAK_01 + ((int)Type - 1)));
+            BaseGame.sound.Play_MultySound(CM_SOUND.SFX_BLOCKBREAK_01 + ((int)Type - 1));
         }
     }
     public void Init_NoBreakTile()

@@ -61,9 +61,7 @@ public class item_script : MonoBehaviour
 			"00", "01", "02"
 		};
 		
-		string Name = "item_" + EString[(int)Type] + "_" + SString[(int)State];
-
-		return Name;
+		return "item_" + EString[(int)Type] + "_" + SString[(int)State];
 	}
 	
 	//Click으로 만들었을 경우.
@@ -268,8 +266,8 @@ public class item_script : MonoBehaviour
 	void Update_BonusItem()
 	{
 		//보너스 아이템에만 적용되는 것이닷!
-		if( (int)itemtype < (int)ITEM_KIND.BONUS_1 || 
-		   (int)itemtype > (int)ITEM_KIND.BONUS_8 )
+		if( itemtype < ITEM_KIND.BONUS_1 || 
+		   itemtype > ITEM_KIND.BONUS_8 )
 		   return;
 		
 		if( isBonusItem == true )

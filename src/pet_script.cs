@@ -106,9 +106,7 @@ public class pet_script : MonoBehaviour
 		// Indexes both arrays by enum value. PET_KIND must stay within 0..3 and PET_STATE within
 		// 0..7, in the order READY1, READY2, IDLE, MOVE, ACTION1..4. PET_KIND.NULL must never
 		// reach here.
-		string _name = "pet_" + str_Number[ (int)_type ] + "_" + str_State[ (int)_state ];
-		
-		return _name;
+		return "pet_" + str_Number[ (int)_type ] + "_" + str_State[ (int)_state ];
 	}
 
 	string Get_EffectName(PET_STATE _state)
@@ -116,9 +114,7 @@ public class pet_script : MonoBehaviour
 		// This array has only six entries, so any state past index 5 would throw.
 		string[] effect_name = { " ", " ", " ", "pet4_eff_1", "pet4_eff_2", "pet4_eff_3" };
 		
-		string _name = effect_name[ (int)_state ];
-
-		return _name;
+		return effect_name[ (int)_state ];
 	}
 
 	public void Set_PetCreate(PET_KIND _type)
@@ -543,7 +539,7 @@ public class pet_script : MonoBehaviour
 
 				// This relies on the SFX_PET1.. sounds being declared in the same order as
 				// PET_KIND. It assumes RABBIT is 0, so RABBIT plays SFX_PET1.
-				BaseGame.sound.Play_MultySound((CM_SOUND)((int)CM_SOUND.SFX_PET1 + (int)pet_type));
+				BaseGame.sound.Play_MultySound(CM_SOUND.SFX_PET1 + (int)pet_type);
 			}
 		}
 	}
@@ -595,7 +591,7 @@ public class pet_script : MonoBehaviour
 			{
 				// IDLE plus Random.Range(0, 2) picks IDLE or MOVE. The int overload excludes the
 				// upper bound, so this relies on MOVE directly following IDLE in PET_STATE.
-				_state = (PET_STATE)( PET_STATE.IDLE +  Random.Range(0, 2) );
+				_state = PET_STATE.IDLE + Random.Range(0, 2);
 			}
 			Set_StateAction(_state);
 		}

@@ -47,22 +47,22 @@ public class wavebonus_script : MonoBehaviour {
 			// Hero sprite names are one-based, so select_chr 0 maps to hero_1.
 			m_icon_sprite.spriteId = m_icon_sprite.GetSpriteIdByName ("hero_" + (BaseGame.select_chr + 1));
 
-			int _in = BaseGame.playwavelevel;
+			int _wave = BaseGame.playwavelevel;
 			// Wave level is capped at 11, matching the last wave_N sprite.
-			if(_in > 11) _in =11;
-			m_bonus_sprite.spriteId = m_bonus_sprite.GetSpriteIdByName("wave_" + _in);
+			if(_wave > 11) _wave =11;
+			m_bonus_sprite.spriteId = m_bonus_sprite.GetSpriteIdByName("wave_" + _wave);
 			/////
-			BaseGame.gamecontrol.Set_PlusGameScore((_in-1)*10000);
+			BaseGame.gamecontrol.Set_PlusGameScore((_wave-1)*10000);
 
 			// Pet 1 adds score and pet 2 adds gold, each only when that pet is selected and
 			// levelled above zero; the stat is truncated to int.
-			if (BaseGame.select_pet == 1 && SaveLoad.instance.pet_level [1] > 0) {
-				float _val = DataManager.instance.Get_PetStat(1, SaveLoad.instance.pet_level [1]);
+			if (BaseGame.select_pet == (int)SHOP_PET.PET_BEACHBALL && SaveLoad.instance.pet_level [(int)SHOP_PET.PET_BEACHBALL] > 0) {
+				float _val = DataManager.instance.Get_PetStat((int)SHOP_PET.PET_BEACHBALL, SaveLoad.instance.pet_level [(int)SHOP_PET.PET_BEACHBALL]);
 				Debug.Log("PET_BEACHBALL  =" + (int)_val);
 				BaseGame.gamecontrol.Set_PlusGameScore((int)_val);
 			}
-			if (BaseGame.select_pet == 2 && SaveLoad.instance.pet_level [2] > 0) {
-				float _val = DataManager.instance.Get_PetStat(2, SaveLoad.instance.pet_level [2]);
+			if (BaseGame.select_pet == (int)SHOP_PET.PET_BRIEFS && SaveLoad.instance.pet_level [(int)SHOP_PET.PET_BRIEFS] > 0) {
+				float _val = DataManager.instance.Get_PetStat((int)SHOP_PET.PET_BRIEFS, SaveLoad.instance.pet_level [(int)SHOP_PET.PET_BRIEFS]);
 				Debug.Log("PET_BRIEFS  =" + (int)_val);
 				BaseGame.gamecontrol.Set_PlusGameGold((int)_val);
 			}
@@ -99,8 +99,7 @@ public class wavebonus_script : MonoBehaviour {
 	/// The closing step is driven by a wave_end event frame in the panel clip, not by a timer.
 	/// </summary>
 	private void Delegate_WavePanelAniEvent(tk2dAnimatedSprite sprite, tk2dSpriteAnimationClip clip, tk2dSpriteAnimationFrame frame, int frameNum) {
-		string _event = frame.eventInfo;
-		switch (_event) {
+		switch (frame.eventInfo) {
 		case "wave_end":
 			Set_WavePanelAction(false);
 			break;
