@@ -43,7 +43,7 @@ public class GameControl : MonoBehaviour {
 
 
 		// STAR 펫은 부활시간이 다름
-		if (BaseGame.select_pet == 14) {
+		if (BaseGame.select_pet == (int)SHOP_PET.PET_STAR) {
 			// The pet 14 bonus is subtracted from the elapsed time, which lengthens the remaining
 			// time by that many seconds.
 			float add_value = DataManager.instance.Get_PetStat(14, SaveLoad.instance.pet_level[14]);
@@ -75,7 +75,7 @@ public class GameControl : MonoBehaviour {
 			Debug.Log("ITEM_REVIVAL time = " + (BaseGame.playtime-elapsedTime));
 
 			// STAR 펫은 부활시간이 다름
-			if (BaseGame.select_pet == 14) {
+			if (BaseGame.select_pet == (int)SHOP_PET.PET_STAR) {
 				float add_value = DataManager.instance.Get_PetStat(14, SaveLoad.instance.pet_level[14]);
 				elapsedTime -= add_value;
 				Debug.Log("ITEM_REVIVAL time star = " + elapsedTime);
@@ -912,8 +912,8 @@ public class GameControl : MonoBehaviour {
 
 		//해당 펫 기능을 체크
 		//부지런한 거북이
-		if (BaseGame.select_pet == 9 && SaveLoad.instance.pet_level[9] > 0) {
-			float add_value = DataManager.instance.Get_PetStat(9, SaveLoad.instance.pet_level[9]);
+		if (BaseGame.select_pet == (int)SHOP_PET.PET_POTATO && SaveLoad.instance.pet_level[(int)SHOP_PET.PET_POTATO] > 0) {
+			float add_value = DataManager.instance.Get_PetStat((int)SHOP_PET.PET_POTATO, SaveLoad.instance.pet_level[(int)SHOP_PET.PET_POTATO]);
 			BaseGame.playtime += (int)add_value;
 			max_limit += (int)add_value;
 		}
@@ -947,7 +947,7 @@ public class GameControl : MonoBehaviour {
 
 		//해당 펫 기능을 체크
 		//토리로 펫 기능 시간 연장
-		if (BaseGame.select_pet == 10 && SaveLoad.instance.pet_level[10] > 0) {
+		if (BaseGame.select_pet == (int)SHOP_PET.PET_MASK && SaveLoad.instance.pet_level[(int)SHOP_PET.PET_MASK] > 0) {
 			clear_hp += (int)DataManager.instance.Get_PetStat(10, SaveLoad.instance.pet_level[10]);
 		}
 
@@ -1232,8 +1232,8 @@ public class GameControl : MonoBehaviour {
 			BaseGame.playcomboBonus += value;
 
 			// 콤보 머니의 펫 기능 체크
-			if (BaseGame.select_pet == 0 && SaveLoad.instance.pet_level[0] > 0) {
-				int add_score = (int)DataManager.instance.Get_PetStat(0, SaveLoad.instance.pet_level[0]);
+			if (BaseGame.select_pet == (int)SHOP_PET.PET_BOTTLE && SaveLoad.instance.pet_level[(int)SHOP_PET.PET_BOTTLE] > 0) {
+				int add_score = (int)DataManager.instance.Get_PetStat((int)SHOP_PET.PET_BOTTLE, SaveLoad.instance.pet_level[(int)SHOP_PET.PET_BOTTLE]);
 				value += add_score;
 			}
 			// 추가한 로직에 의해 콤보스코어까지 더한다.

@@ -95,16 +95,16 @@ public class Util_Game : MonoBehaviour
 			BaseGame.loadmaplevel++;
 		}
 		BaseGame.gamecontrol.Set_GameTime();
-		if (BaseGame.select_pet == 2 && SaveLoad.instance.pet_level[2] > 0)
+		if (BaseGame.select_pet == (int)SHOP_PET.PET_BRIEFS && SaveLoad.instance.pet_level[(int)SHOP_PET.PET_BRIEFS] > 0)
 		{
 			// Pet 2 gives gold of 10 at level 1 plus 5 for each level above that; level 3 gives 10
 			// + 5 * 2 = 20.
-			BaseGame.gamecontrol.Set_PlusGameGold(10 + 5 * (SaveLoad.instance.pet_level[2] - 1));
+			BaseGame.gamecontrol.Set_PlusGameGold(10 + 5 * (SaveLoad.instance.pet_level[(int)SHOP_PET.PET_BRIEFS] - 1));
 		}
-		if (BaseGame.select_pet == 1 && SaveLoad.instance.pet_level[1] > 0)
+		if (BaseGame.select_pet == (int)SHOP_PET.PET_BEACHBALL && SaveLoad.instance.pet_level[(int)SHOP_PET.PET_BEACHBALL] > 0)
 		{
 			// Pet 1 gives 100 score per level.
-			BaseGame.gamecontrol.Set_PlusGameScore(100 * SaveLoad.instance.pet_level[1]);
+			BaseGame.gamecontrol.Set_PlusGameScore(100 * SaveLoad.instance.pet_level[(int)SHOP_PET.PET_BEACHBALL]);
 		}
 		if (BaseGame.playwavelevel == 1)
 		{

@@ -173,7 +173,7 @@ public class bar_ready_script : MonoBehaviour
 			case	READY_STATE.INIT:
 				Move_LocalPosX(BaseGame.barscript.transform, -450.0f);
 				Move_LocalPosX(BaseGame.petMove.transform, -390.0f);
-				if( BaseGame.select_chr == 2)
+				if( BaseGame.select_chr == (int)CHR_KIND.CHICKEN)
 				{
 					Move_LocalPosXY(transform, -26.2f, -336.0f);
 					Set_ShadowPos(0, -417.67f+addY, ready_shadow.position.z);
@@ -237,7 +237,7 @@ public class bar_ready_script : MonoBehaviour
 		switch(_state)
 		{
 		case	READY_STATE.INIT:
-			if( BaseGame.select_chr == 0)
+			if( BaseGame.select_chr == (int)CHR_KIND.PIG)
 			{
 				transform.localRotation = Quaternion.Euler(0,0,85);
 			}

@@ -17,10 +17,10 @@ public class wavebonus_script : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Lookups happen once; Destroy_Combopanel clears the cached panel so the next call finds the
+	/// Lookups happen once; Destroy_WavePanel clears the cached panel so the next call finds the
 	/// objects again.
 	/// </summary>
-	public void Init_Combopanel() {
+	public void Init_WavePanel() {
 		if (m_panel_ani == null) {
 			m_panel_ani = GameObject.Find ("00_wave_panel").GetComponent<tk2dAnimatedSprite> ();
 			m_panel_ani.animationEventDelegate = Delegate_WavePanelAniEvent;
@@ -29,7 +29,7 @@ public class wavebonus_script : MonoBehaviour {
 		}
 	}
 
-	public void Destroy_Combopanel() {
+	public void Destroy_WavePanel() {
 		if (m_panel_ani != null) {
 			m_panel_ani.animationEventDelegate = null;
 			m_panel_ani = null;
@@ -37,7 +37,7 @@ public class wavebonus_script : MonoBehaviour {
 	}
 
 	public void Show_WavePanel() {
-		Init_Combopanel ();
+		Init_WavePanel ();
 		Set_WavePanelAction (true);
 	}
 
