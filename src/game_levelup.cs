@@ -26,14 +26,14 @@ public class game_levelup : MonoBehaviour {
 		Set_LevelEffect (true);
 
 		tk2dAnimatedSprite _animation;
-		tk2dTextMesh m_level = GameObject.Find ("01_levelup_value").GetComponent<tk2dTextMesh> ();
-		m_level.text = "" + SaveLoad.instance.level;
-		m_level.Commit ();
+		tk2dTextMesh _valuetext = GameObject.Find ("01_levelup_value").GetComponent<tk2dTextMesh> ();
+		_valuetext.text = "" + SaveLoad.instance.level;
+		_valuetext.Commit ();
 		
-		m_level = GameObject.Find ("06_levelup_giftvalue").GetComponent<tk2dTextMesh> ();
+		_valuetext = GameObject.Find ("06_levelup_giftvalue").GetComponent<tk2dTextMesh> ();
 		// Shows the level bonus as a percentage, e.g. "+5%".
-		m_level.text = "+" + Util.Get_LevelBonus(SaveLoad.instance.level) + "%";
-		m_level.Commit ();
+		_valuetext.text = "+" + Util.Get_LevelBonus(SaveLoad.instance.level) + "%";
+		_valuetext.Commit ();
 		
 		_animation = GameObject.Find ("02_levelup_animation").GetComponent<tk2dAnimatedSprite> ();
 		_animation.Play ();

@@ -227,27 +227,27 @@ public class menu_main : MonoBehaviour {
 		chr_img.spriteId = chr_img.GetSpriteIdByName ("hero_" + (BaseGame.select_chr + 1));
 	}
 	void Set_MainPet(){
-		tk2dSprite chr_img = GameObject.Find ("07_main_pet_img").GetComponent<tk2dSprite>();
-		MeshRenderer chr_img2 = GameObject.Find ("07_main_pet_img").GetComponent<MeshRenderer>();
+		tk2dSprite pet_img = GameObject.Find ("07_main_pet_img").GetComponent<tk2dSprite>();
+		MeshRenderer pet_renderer = GameObject.Find ("07_main_pet_img").GetComponent<MeshRenderer>();
 		BaseGame.select_pet = SaveLoad.instance.selectpet;
 		// A selected pet of -1 means no pet, so the image is hidden.
 		if (BaseGame.select_pet == -1) {
-						chr_img2.enabled = false;
+						pet_renderer.enabled = false;
 				} else {
-						chr_img2.enabled = true;
-						chr_img.spriteId = chr_img.GetSpriteIdByName ("pet_" + (BaseGame.select_pet + 1));
+						pet_renderer.enabled = true;
+						pet_img.spriteId = pet_img.GetSpriteIdByName ("pet_" + (BaseGame.select_pet + 1));
 				}
 	}
 	void Set_Paddle(){
 		// Caps the lit icons at paddle_Max; with 7 lives and a max of 5, five are lit and "+2" is
 		// shown.
-		int flag = Mathf.Min(  SaveLoad.instance.Get_Paddle() , BaseGame.paddle_Max );
+		int litCount = Mathf.Min(  SaveLoad.instance.Get_Paddle() , BaseGame.paddle_Max );
 		
 		Debug.Log("Set_Paddle");
 		
 		for( int i = 0 ; i < BaseGame.paddle_Max ; i ++ ){
 			tk2dSprite icon  = GameObject.Find(i + "_main_paddle").GetComponent<tk2dSprite>();
-			if( flag > i ){
+			if( litCount > i ){
 				icon.spriteId = icon.GetSpriteIdByName( Get_IconName(1) );
 			} else {
 				icon.spriteId = icon.GetSpriteIdByName( Get_IconName(0) );

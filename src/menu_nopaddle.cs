@@ -38,10 +38,10 @@ public class menu_nopaddle : MonoBehaviour
 	}
 	
 	void Set_NoPaddle(){
-		string tempStr = "bar_icon_" + ( BaseGame.select_chr + 1 ) + "_on";
+		string iconName = "bar_icon_" + ( BaseGame.select_chr + 1 ) + "_on";
 		
 		tk2dSprite img  = GameObject.Find("01_nopaddle_img").GetComponent<tk2dSprite>();
-		img.spriteId = img.GetSpriteIdByName (tempStr);
+		img.spriteId = img.GetSpriteIdByName (iconName);
 	}
 	
 	void Set_NoPaddle_Ok(){

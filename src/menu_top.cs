@@ -60,21 +60,21 @@ public class menu_top : MonoBehaviour {
 		rubyText.Commit();
 		
 		//레벨 % 계산
-		int level = 0;
+		int percent = 0;
 		
 		// Integer percent of this level's maximum, so 30 of 120 gives 25%; it is skipped at 0.
 		if( SaveLoad.instance.level_value > 0 )
-			level = (SaveLoad.instance.level_value * 100)/ Util.Check_MaxStetLv( SaveLoad.instance.level );
+			percent = (SaveLoad.instance.level_value * 100)/ Util.Check_MaxStetLv( SaveLoad.instance.level );
 		
 		UISlider gauge = GameObject.Find("02_top_gauge").GetComponent<UISlider>();
-		gauge.sliderValue = level / 100f;
+		gauge.sliderValue = percent / 100f;
 		
 		tk2dTextMesh oText  = GameObject.Find("01_top_level_text").GetComponent<tk2dTextMesh>();
 		oText.text = SaveLoad.instance.level + "";
 		oText.Commit();
 		
 		oText  = GameObject.Find("01_top_level_value").GetComponent<tk2dTextMesh>();
-		oText.text = level + "%";
+		oText.text = percent + "%";
 		oText.Commit();
 
 		// Snaps the bar back to the origin while keeping its depth.
