@@ -4,7 +4,7 @@ using UnityEngine;
 /// Short notice: shown by moving to x 0, hidden by moving to x 1000 after 0.75 seconds.
 /// </summary>
 public class buyitem_panel : MonoBehaviour {
-	float time;
+	float showTime;
 	bool bShow = false;
 
 	void Start () {
@@ -15,7 +15,7 @@ public class buyitem_panel : MonoBehaviour {
 	void Update () {
 		// Time.time is checked against the moment of Show, so calling Show again restarts the 0.75
 		// second window.
-		if(bShow && Time.time - time >= 0.75f) {
+		if(bShow && Time.time - showTime >= 0.75f) {
 			Hide();
 		}
 	}
@@ -30,7 +30,7 @@ public class buyitem_panel : MonoBehaviour {
 	public void Show() {
 		Vector3 pos = gameObject.transform.position;
 		bShow = true;
-		time = Time.time;
+		showTime = Time.time;
 		pos.x = 0;
 		gameObject.transform.position = pos;
 	}

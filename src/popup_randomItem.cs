@@ -3,7 +3,7 @@ using UnityEngine;
 public class popup_randomItem : MonoBehaviour 
 {
 	/// <summary>
-	/// Indexed by num - 1, in step with _itemname and sprite "helper_num".
+	/// Indexed by _helpernum - 1, in step with _itemname and sprite "helper_" + _helpernum.
 	/// </summary>
 	private string[] _itemexp = {"Destroys bricks with dynamite once every 25 seconds.", "Throws fireballs once every 25 seconds.",
                                 "Destroys bricks vertically with laser once every 25 seconds.", "Destroys bricks horizontally by transforming into a phoenix once every 25 seconds."};
@@ -20,20 +20,20 @@ public class popup_randomItem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// num must be 1..4. Any other value goes outside both arrays.
+	/// _helpernum must be 1..4. Any other value goes outside both arrays.
 	/// </summary>
-	private void init(int num)
+	private void init(int _helpernum)
 	{
 		tk2dSprite item = GameObject.Find("petImg_1").GetComponent<tk2dSprite>();
-		string _name = "helper_" + num;
+		string _name = "helper_" + _helpernum;
 		item.spriteId = item.GetSpriteIdByName(_name);
 
 		tk2dTextMesh pet_exp = GameObject.Find("pet_text").GetComponent<tk2dTextMesh>();
-		pet_exp.text = _itemexp[num-1];
+		pet_exp.text = _itemexp[_helpernum-1];
 		pet_exp.Commit();
 
 		tk2dTextMesh pet_name = GameObject.Find("pet_name").GetComponent<tk2dTextMesh>();
-		pet_name.text = _itemname[num - 1];
+		pet_name.text = _itemname[_helpernum - 1];
 		pet_name.Commit();
 
 	}

@@ -61,21 +61,21 @@ public class shop_pad : MonoBehaviour {
 		// Ruby is charged before anything is granted; if Use_Ruby returns false nothing is added
 		// and only the empty-ruby notice shows.
 		if (SaveLoad.instance.Use_Ruby (_priceruby[m_selectpad])) {
-			int _sefcyl =0;
+			int _bonustreasure =0;
 			// Bonus treasure per pack: 17, 33, 66, 165, 330; an index outside 0..4 would leave it
 			// at 0.
 			if(m_selectpad==0){
-				_sefcyl =17;
+				_bonustreasure =17;
 			}else if(m_selectpad==1){
-				_sefcyl = 33;
+				_bonustreasure = 33;
 			}else if(m_selectpad==2){
-				_sefcyl =66;
+				_bonustreasure =66;
 			}else if(m_selectpad==3){
-				_sefcyl =165;
+				_bonustreasure =165;
 			}else if(m_selectpad==4){
-				_sefcyl =330;
+				_bonustreasure =330;
 			}
-			SaveLoad.instance.Plus_Treasure(_sefcyl);
+			SaveLoad.instance.Plus_Treasure(_bonustreasure);
 			SaveLoad.instance.Plus_Paddle(_pricepad[m_selectpad],true);
 			// The item table is refreshed after the save data changes so the top display shows the
 			// new totals.
