@@ -268,23 +268,23 @@ public class cm_sound : MonoBehaviour {
 	public void Play_Sound(CM_SOUND _index , int _audioindex , bool _isloop)
 	{
         // The clip is loaded even with effects off, so the cache fills either way.
-        var bgm = GetAudioClip((int)_index);
+        var clip = GetAudioClip((int)_index);
 
         if (SaveLoad.instance.option_effect == 1)
 		{
             audio_effect[_audioindex].loop = _isloop;
-            audio_effect[_audioindex].clip = bgm;
+            audio_effect[_audioindex].clip = clip;
             audio_effect[_audioindex].Play();
         }
 	}
 
     public void Play_OneShot(CM_SOUND _index)
     {
-        var bgm = GetAudioClip((int)_index);
+        var clip = GetAudioClip((int)_index);
         if (SaveLoad.instance.option_effect == 1)
         {
             // PlayOneShot lets clips overlap on one source and leaves its assigned clip unchanged.
-            audio_oneshot.PlayOneShot(bgm);
+            audio_oneshot.PlayOneShot(clip);
         }
     }
 
@@ -339,11 +339,11 @@ public class cm_sound : MonoBehaviour {
         _fadeInLoop = false;
         _fadeOutLoop = false;
 
-        var bgm = GetAudioClip((int)_index);
+        var clip = GetAudioClip((int)_index);
         if (SaveLoad.instance.option_effect == 1)
         {
             audio_loop.loop = true;
-            audio_loop.clip = bgm;
+            audio_loop.clip = clip;
             audio_loop.Play();
         }
     }
