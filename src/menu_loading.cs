@@ -62,9 +62,8 @@ public class menu_loading : MonoBehaviour {
 	private void Process_NextStep(){
 			
 			// Only GAME is handled; any other step just clears the pending state.
-			MENU_STATE nNextStep = nextstep;
 		
-		switch( nNextStep ){
+		switch( nextstep ){
 		
 		case MENU_STATE.GAME :{
 				// The spin was started with looptype loop, so it has to be stopped by hand before

@@ -25,8 +25,7 @@ public class popup_randomItem : MonoBehaviour
 	private void init(int _helpernum)
 	{
 		tk2dSprite item = GameObject.Find("petImg_1").GetComponent<tk2dSprite>();
-		string _name = "helper_" + _helpernum;
-		item.spriteId = item.GetSpriteIdByName(_name);
+		item.spriteId = item.GetSpriteIdByName("helper_" + _helpernum);
 
 		tk2dTextMesh pet_exp = GameObject.Find("pet_text").GetComponent<tk2dTextMesh>();
 		pet_exp.text = _itemexp[_helpernum-1];

@@ -10,7 +10,6 @@ public class ralratia_splash_script : MonoBehaviour {
 		// GAME_STATE.TITLE.
 		yield return new WaitForSeconds(1.5f);
 		
-		AsyncOperation async = Application.LoadLevelAsync((int)GAME_STATE.TITLE);
-		yield return async;
+		yield return Application.LoadLevelAsync((int)GAME_STATE.TITLE);
 	}	
 }
