@@ -181,7 +181,7 @@ public class menu_main : MonoBehaviour {
 		}
 		// The timer is shown only while lives are below five; at five or more no refill is
 		// pending.
-		if (SaveLoad.instance.paddle < 5) {
+		if (SaveLoad.instance.paddle < BaseGame.paddle_Max) {
 			GameObject.Find ("11_main_paddletime_text").renderer.enabled = true;
 				} else {
 			GameObject.Find ("11_main_paddletime_text").renderer.enabled = false;
