@@ -558,26 +558,26 @@ public class shop_pet : MonoBehaviour
 				else if(SaveLoad.instance.pet_buy[_hatch] == 1)
 				{
 					// A hatched duplicate that is already at max level gives coins instead. Index
-					// -1 marks this coin outcome for Show_Hatch_Item, and num is passed as its
+					// -1 marks this coin outcome for Show_Hatch_Item, and _coin_range is passed as its
 					// range.
 					if(SaveLoad.instance.pet_level[_hatch] >= 10)
 					{
-						int range = 0;
-						int num = 0;
+						int _coin_index = 0;
+						int _coin_range = 0;
 						if(HatchType == HATCH_TYPE.PET_NR || HatchType == HATCH_TYPE.PET_RS || HatchType == HATCH_TYPE.PET_SSP)
 						{
-							range = -1;
-							num = 0;
+							_coin_index = -1;
+							_coin_range = 0;
 						}
 						else if(HatchType == HATCH_TYPE.PET_RANDOM)
 						{
-							range = -1;
+							_coin_index = -1;
 							int[] _upgrade_range = new int[3] {0, 2, 4};
-							// int Range excludes the upper bound, so num is 0 to 3.
-							num = UnityEngine.Random.Range(_upgrade_range[0], _upgrade_range[2]);
+							// int Range excludes the upper bound, so _coin_range is 0 to 3.
+							_coin_range = UnityEngine.Random.Range(_upgrade_range[0], _upgrade_range[2]);
 						}
 
-						Set_PetHatchResult(range, num);
+						Set_PetHatchResult(_coin_index, _coin_range);
 						return;
 					}
 					else
@@ -1057,7 +1057,7 @@ public class shop_pet : MonoBehaviour
 
 		tk2dTextMesh _label = GameObject.Find("txt_1").GetComponent<tk2dTextMesh>();
 		tk2dTextMesh _lebel2 = GameObject.Find("txt_2").GetComponent<tk2dTextMesh>();
-		tk2dTextMesh __label3 = GameObject.Find("txt_3").GetComponent<tk2dTextMesh>();
+		tk2dTextMesh _label3 = GameObject.Find("txt_3").GetComponent<tk2dTextMesh>();
 
 		tk2dSprite _text = GameObject.Find("02_pet_levelup_text").GetComponent<tk2dSprite>();
 		_text.spriteId = _text.GetSpriteIdByName("pet_text_" + (_index+1));
