@@ -78,15 +78,13 @@ public class shop_chr : MonoBehaviour {
 
 	public void Set_SelectCharecter (int _index) 
 	{
-		int i = _index;
-		
-		if (SaveLoad.instance.chr_buy[i] == 0) 
+		if (SaveLoad.instance.chr_buy[_index] == 0) 
 		{
 			BaseGame.sound.Play_OneShot(CM_SOUND.SOUND_ITEMSELECT);
 			
-			Show_Popup(CHAR_TYPE.CHAR_BUY, i);
+			Show_Popup(CHAR_TYPE.CHAR_BUY, _index);
 			
-			_buyindex = i;
+			_buyindex = _index;
 		}
 		else 
 		{
@@ -94,8 +92,8 @@ public class shop_chr : MonoBehaviour {
 			
 			_previndex = BaseGame.select_chr;
 
-			BaseGame.select_chr = i;
-			SaveLoad.instance.selectchr = i;
+			BaseGame.select_chr = _index;
+			SaveLoad.instance.selectchr = _index;
 
 			SaveLoad.instance.Save_Data();
 
@@ -373,7 +371,7 @@ public class shop_chr : MonoBehaviour {
 	// Button setting when In character setting
 	void Set_SelectChr () 
 	{
-		int i = BaseGame.select_chr;
+		int selectChr = BaseGame.select_chr;
 		tk2dButton shopchr_target;
 
 		if (_previndex != -1) 
@@ -389,8 +387,8 @@ public class shop_chr : MonoBehaviour {
 			shopchr_target.UpdateSpriteIds();
 		}
 
-		tk2dSprite shopchr_current		= GameObject.Find(i + "_chritem_state").GetComponent<tk2dSprite>();
-		shopchr_target		= GameObject.Find(i + "_chritem_state").GetComponent<tk2dButton>();
+		tk2dSprite shopchr_current		= GameObject.Find(selectChr + "_chritem_state").GetComponent<tk2dSprite>();
+		shopchr_target		= GameObject.Find(selectChr + "_chritem_state").GetComponent<tk2dButton>();
 
 		shopchr_current.spriteId = shopchr_current.GetSpriteIdByName("but_use");
 
