@@ -169,8 +169,7 @@ public class menu_item : MonoBehaviour {
 			tk2dTextMesh itemprice = GameObject.Find("0_main_item_price").GetComponent<tk2dTextMesh>();
 			tk2dSprite itembuysprite = GameObject.Find("0_main_item_button").GetComponent<tk2dSprite>();
 			
-			int skilllevel = 0;
-			skilllevel = SaveLoad.instance.chr_skill1_level;
+			int skilllevel = SaveLoad.instance.chr_skill1_level;
 			
 			m_selectSkill = MENU_SKILL.STRENGTH;
 			itembuysprite.GetComponent<tk2dButton>().messageName = "Set_UpgradeSkill";
@@ -327,11 +326,10 @@ public class menu_item : MonoBehaviour {
 	/// for Health and Stamina, 3 for Hunter, 4 for the hero skills.
 	/// </summary>
 	int Get_ShopSkillPrice(int _level) {
-		int level = _level;
-		int skill = 0;
+		int group = 0;
 		
 		if ( m_selectSkill == MENU_SKILL.HUNTER ) {
-			skill = 3;
+			group = 3;
 		}
 		else if ( m_selectSkill == MENU_SKILL.LUCKY 
 			|| m_selectSkill == MENU_SKILL.EXP 
@@ -339,17 +337,14 @@ public class menu_item : MonoBehaviour {
 			|| m_selectSkill == MENU_SKILL.COIN 
 			|| m_selectSkill == MENU_SKILL.REVIVAL 
 		) {
-			skill = 4;
+			group = 4;
 		}
 		
-		int num = DataManager.instance.Get_skillPrice( skill, level );
-		return num;
+		return DataManager.instance.Get_skillPrice( group, _level );
 	}
 	
 	int Get_ShopItemPrice(SHOP_ITEM _item) {
-		int item = (int)_item;
-		int num = DataManager.instance.Get_ItemPrice( item );
-		return num;
+		return DataManager.instance.Get_ItemPrice( (int)_item );
 	}
 
 	/// <summary>
@@ -754,8 +749,7 @@ public class menu_item : MonoBehaviour {
 				if ( BaseGame.helper_number == 0 )
 				{
 					// 랜덤으로 뽑힘.
-					int ran = UnityEngine.Random.Range(1,5);	// 1~4
-					BaseGame.helper_number = ran;
+					BaseGame.helper_number = UnityEngine.Random.Range(1,5);	// 1~4
 					
 					Set_RandomBox();
 					
