@@ -197,7 +197,7 @@ public class menu_item : MonoBehaviour {
 				itembuysprite.spriteId = itembuysprite.GetSpriteIdByName("btn_upgrade_finish");
 			}
 			itemlevel.Commit();
-			Debug.Log ("(int)MENU_SKILL.STRENGTH = " + 1);
+			Debug.Log ("(int)MENU_SKILL.STRENGTH = " + (int)MENU_SKILL.STRENGTH);
 			itemname.text = _skillname[(int)m_selectSkill-1];
 			itemname.Commit();
 		}
@@ -317,8 +317,8 @@ public class menu_item : MonoBehaviour {
 	string Get_ShopSkillName(MENU_SKILL _skill) {
 		int skill = (int)_skill;
 		Debug.Log (skill+"---");
-		string[] _skillname = new string[] {"item_life_", "item_stamina_", "hunter", "hero_skill_1_2","hero_skill_2_2","hero_skill_3_2","hero_skill_4_2","hero_skill_5_2" };
-		return _skillname[skill-1];
+		string[] _spritename = new string[] {"item_life_", "item_stamina_", "hunter", "hero_skill_1_2","hero_skill_2_2","hero_skill_3_2","hero_skill_4_2","hero_skill_5_2" };
+		return _spritename[skill-1];
 	}
 	
 	/// <summary>
@@ -766,9 +766,8 @@ public class menu_item : MonoBehaviour {
 						"Destroys bricks vertically with laser once every 25 seconds.",
 						"Destroys bricks horizontally by transforming into a phoenix once every 25 seconds. "
 					};
-					// Local names for the four helpers. This array hides the field of the same
-					// name, so the item names are not changed.
-					string[] _itemname = new string[]{"Bomb Chick", "Fireball Mole", "Laser Bunny", "Attacking Firebird"};
+					// Local names for the four helpers, so the _itemname field is not changed.
+					string[] _helpername = new string[]{"Bomb Chick", "Fireball Mole", "Laser Bunny", "Attacking Firebird"};
 					string spriteName = "helper_" + BaseGame.helper_number;
 					
 					tk2dSprite itemsprite = GameObject.Find("0_main_item").GetComponent<tk2dSprite>();
@@ -779,7 +778,7 @@ public class menu_item : MonoBehaviour {
 					itemexp.Commit();
 					
 					tk2dTextMesh itemname = GameObject.Find("0_main_item_skill").GetComponent<tk2dTextMesh>();
-					itemname.text = _itemname[BaseGame.helper_number-1];
+					itemname.text = _helpername[BaseGame.helper_number-1];
 					itemname.Commit();
 					
 					tk2dSprite itembuysprite = GameObject.Find("0_main_item_button").GetComponent<tk2dSprite>();
