@@ -54,11 +54,11 @@ public class menu_treasure : MonoBehaviour
     {
         mGameController = GameObject.FindGameObjectWithTag("GameController");
 
-        GameObject G_Cmd = GameObject.Find("09_treasure_close");
+        GameObject close_obj = GameObject.Find("09_treasure_close");
 
-        tk2dButton k_Button = G_Cmd.GetComponent<tk2dButton>();
-        k_Button.targetObject = gameObject;
-        k_Button.messageName = "Set_Mainmenu";
+        tk2dButton close_btn = close_obj.GetComponent<tk2dButton>();
+        close_btn.targetObject = gameObject;
+        close_btn.messageName = "Set_Mainmenu";
     }
 
     public void Show_Treasure()
@@ -310,30 +310,30 @@ public class menu_treasure : MonoBehaviour
 
         // Prize indices 0-4 add coins. The others add one unit to a shopitem_buy slot, and the
         // mapping is not in order.
-        if (random_index[index - 1] == 0)
+        if (random_index[index - 1] == (int)TREASURE_BOX.BOX_COIN1)
             SaveLoad.instance.Plus_Gold(500);
-        else if (random_index[index - 1] == 1)
+        else if (random_index[index - 1] == (int)TREASURE_BOX.BOX_COIN2)
             SaveLoad.instance.Plus_Gold(1000);
-        else if (random_index[index - 1] == 2)
+        else if (random_index[index - 1] == (int)TREASURE_BOX.BOX_COIN3)
             SaveLoad.instance.Plus_Gold(1500);
-        else if (random_index[index - 1] == 3)
+        else if (random_index[index - 1] == (int)TREASURE_BOX.BOX_COIN4)
             SaveLoad.instance.Plus_Gold(2000);
-        else if (random_index[index - 1] == 4)
+        else if (random_index[index - 1] == (int)TREASURE_BOX.BOX_COIN5)
             SaveLoad.instance.Plus_Gold(3000);
-        else if (random_index[index - 1] == 11)
-            SaveLoad.instance.shopitem_buy[6]++;
-        else if (random_index[index - 1] == 6)
-            SaveLoad.instance.shopitem_buy[1]++;
-        else if (random_index[index - 1] == 5)
-            SaveLoad.instance.shopitem_buy[0]++;
-        else if (random_index[index - 1] == 7)
-            SaveLoad.instance.shopitem_buy[2]++;
-        else if (random_index[index - 1] == 10)
-            SaveLoad.instance.shopitem_buy[5]++;
-        else if (random_index[index - 1] == 8)
-            SaveLoad.instance.shopitem_buy[3]++;
-        else if (random_index[index - 1] == 9)
-            SaveLoad.instance.shopitem_buy[4]++;
+        else if (random_index[index - 1] == (int)TREASURE_BOX.BOX_FIRE)
+            SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_FIRE]++;
+        else if (random_index[index - 1] == (int)TREASURE_BOX.BOX_GUNE)
+            SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_GUNE]++;
+        else if (random_index[index - 1] == (int)TREASURE_BOX.BOX_HEART)
+            SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_HEART]++;
+        else if (random_index[index - 1] == (int)TREASURE_BOX.BOX_INJECTION)
+            SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_INJECTION]++;
+        else if (random_index[index - 1] == (int)TREASURE_BOX.BOX_MAGNETIC)
+            SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_MAGNETIC]++;
+        else if (random_index[index - 1] == (int)TREASURE_BOX.BOX_STAR)
+            SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_STAR]++;
+        else if (random_index[index - 1] == (int)TREASURE_BOX.BOX_REVIVAL)
+            SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_REVIVAL]++;
 
         // The prize is saved right away, before the reveal animations run.
         SaveLoad.instance.Save_Data();
