@@ -86,8 +86,8 @@ public class game_result : MonoBehaviour
 		Show_Exp ();
 		Show_Score ();
 		
-		tk2dSprite mMouseSprite = GameObject.Find ("10_result_chr").GetComponent<tk2dSprite>();
-		mMouseSprite.spriteId  = mMouseSprite.GetSpriteIdByName ("hero_"+(BaseGame.select_chr+1));
+		tk2dSprite mChrSprite = GameObject.Find ("10_result_chr").GetComponent<tk2dSprite>();
+		mChrSprite.spriteId  = mChrSprite.GetSpriteIdByName ("hero_"+(BaseGame.select_chr+1));
 	}
 
 	/// <summary>
@@ -164,31 +164,28 @@ public class game_result : MonoBehaviour
 		tk2dTextMesh mScoreResult = GameObject.Find ("05_result_get_level_box_text").GetComponent<tk2dTextMesh> ();
 		
 		int baseScore = BaseGame.playscore;
-		int getGold = 0;
+		int bonusScore = 0;
 		
 		// The chicken sub skill counts only from skill level 2 upward.
 		if (BaseGame.select_chr == (int)CHR_KIND.CHICKEN && SaveLoad.instance.chr_skill4_level [(int)CHR_KIND.CHICKEN] > 1) {
 			float bonus = DataManager.instance.get_SubSkill4_value ((int)CHR_KIND.CHICKEN, SaveLoad.instance.chr_skill4_level [(int)CHR_KIND.CHICKEN]);
-			int score2 =  (int)(baseScore * (bonus / 100));
-			getGold += score2;
+			bonusScore += (int)(baseScore * (bonus / 100));
 		}
 		
 		if (BaseGame.select_pet == (int)SHOP_PET.PET_HAMSTER && SaveLoad.instance.pet_level [(int)SHOP_PET.PET_HAMSTER] > 0) {
 			float bonus = DataManager.instance.Get_PetStat ((int)SHOP_PET.PET_HAMSTER, SaveLoad.instance.pet_level [(int)SHOP_PET.PET_HAMSTER]);
-			int score2 = (int)(baseScore * (bonus / 100));
-			getGold += score2;
+			bonusScore += (int)(baseScore * (bonus / 100));
 		}
 		
 		if (BaseGame.select_chr == (int)CHR_KIND.DOG) {
 			// The dog main skill uses a float multiply here, keeping fractional percentages before
 			// truncation.
-			int score2 = (int)(baseScore * (DataManager.instance.get_MainSkill ((int)CHR_KIND.DOG, SaveLoad.instance.chr_level [BaseGame.select_chr]) * 0.01f));
-			getGold += score2;
+			bonusScore += (int)(baseScore * (DataManager.instance.get_MainSkill ((int)CHR_KIND.DOG, SaveLoad.instance.chr_level [BaseGame.select_chr]) * 0.01f));
 		}
 		
-		_gotScore = baseScore + BaseGame.playscoreBonus + getGold;
+		_gotScore = baseScore + BaseGame.playscoreBonus + bonusScore;
 		
-		mScore.text = (BaseGame.playscore + BaseGame.playscoreBonus + getGold) + "";
+		mScore.text = (BaseGame.playscore + BaseGame.playscoreBonus + bonusScore) + "";
 		mScore.Commit ();
 		
 		mScoreResult.text = BaseGame.playscoreBonus + "(" + _pecent + "%)";
@@ -238,18 +235,16 @@ public class game_result : MonoBehaviour
 	/// </summary>
 	public bool Save_GameScore ()
 	{
-		int chickenBonus = BaseGame.playscore;
-		int getGold = 0;
+		int baseScore = BaseGame.playscore;
+		int bonusScore = 0;
 		
 		if (BaseGame.select_pet == (int)SHOP_PET.PET_HAMSTER && SaveLoad.instance.pet_level [(int)SHOP_PET.PET_HAMSTER] > 0) {
 			float bonus = DataManager.instance.Get_PetStat ((int)SHOP_PET.PET_HAMSTER, SaveLoad.instance.pet_level [(int)SHOP_PET.PET_HAMSTER]);
-			int score2 = (int)(chickenBonus * (bonus / 100));
-			getGold += score2;
+			bonusScore += (int)(baseScore * (bonus / 100));
 		}
 		
 		if (BaseGame.select_chr == (int)CHR_KIND.DOG) {
-			int score2 = chickenBonus * (DataManager.instance.get_MainSkill ((int)CHR_KIND.DOG, SaveLoad.instance.chr_level [BaseGame.select_chr]) / 100);
-			getGold += score2;
+			bonusScore += baseScore * (DataManager.instance.get_MainSkill ((int)CHR_KIND.DOG, SaveLoad.instance.chr_level [BaseGame.select_chr]) / 100);
 		}
 		
 		// Best score counts only play score and level bonus, not the pet or dog bonuses computed
@@ -270,7 +265,7 @@ public class game_result : MonoBehaviour
 		
 		// Character and pet bonuses are computed from the experience before doubling, so
 		// double-exp does not multiply them.
-		int itemBonus = _expValue;
+		int baseExp = _expValue;
 		if (SaveLoad.instance.shopitem_buy [(int)SHOP_ITEM.ITEM_STAR] > 0) {
 			_expValue = _expValue * 2;
 			
@@ -281,20 +276,16 @@ public class game_result : MonoBehaviour
 		
 		if (BaseGame.select_chr == (int)CHR_KIND.DEER) {
 			float bonus = DataManager.instance.get_MainSkill ((int)CHR_KIND.DEER, SaveLoad.instance.chr_level [(int)CHR_KIND.DEER]);
-			int exp2 = (int)(itemBonus * (bonus / 100));
-			_expValue += exp2;
+			_expValue += (int)(baseExp * (bonus / 100));
 		}
 		if (BaseGame.select_chr == (int)CHR_KIND.DOG && SaveLoad.instance.chr_skill4_level [(int)CHR_KIND.DOG] > 1) {
 			float bonus = DataManager.instance.get_SubSkill4_value ((int)CHR_KIND.DOG, SaveLoad.instance.chr_skill4_level [(int)CHR_KIND.DOG]);
-			int exp2 = (int)(itemBonus * (bonus / 100));
-			
-			_expValue += exp2;
+			_expValue += (int)(baseExp * (bonus / 100));
 		}
 		
 		if (BaseGame.select_pet == (int)SHOP_PET.PET_SPADE && SaveLoad.instance.pet_level [(int)SHOP_PET.PET_SPADE] > 0) {
 			float bonus = DataManager.instance.Get_PetStat ((int)SHOP_PET.PET_SPADE, SaveLoad.instance.pet_level [(int)SHOP_PET.PET_SPADE]);
-			int exp2 = (int)(itemBonus * (bonus / 100));
-			_expValue += exp2;
+			_expValue += (int)(baseExp * (bonus / 100));
 		}
 		
 		SaveLoad.instance.level_value += _expValue;
