@@ -169,8 +169,7 @@ public class menu_item : MonoBehaviour {
 			tk2dTextMesh itemprice = GameObject.Find("0_main_item_price").GetComponent<tk2dTextMesh>();
 			tk2dSprite itembuysprite = GameObject.Find("0_main_item_button").GetComponent<tk2dSprite>();
 			
-			int skilllevel = 0;
-			skilllevel = SaveLoad.instance.chr_skill1_level;
+			int skilllevel = SaveLoad.instance.chr_skill1_level;
 			
 			m_selectSkill = MENU_SKILL.STRENGTH;
 			itembuysprite.GetComponent<tk2dButton>().messageName = "Set_UpgradeSkill";
@@ -198,7 +197,7 @@ public class menu_item : MonoBehaviour {
 				itembuysprite.spriteId = itembuysprite.GetSpriteIdByName("btn_upgrade_finish");
 			}
 			itemlevel.Commit();
-			Debug.Log ("(int)MENU_SKILL.STRENGTH = " + 1);
+			Debug.Log ("(int)MENU_SKILL.STRENGTH = " + (int)MENU_SKILL.STRENGTH);
 			itemname.text = _skillname[(int)m_selectSkill-1];
 			itemname.Commit();
 		}
@@ -318,8 +317,8 @@ public class menu_item : MonoBehaviour {
 	string Get_ShopSkillName(MENU_SKILL _skill) {
 		int skill = (int)_skill;
 		Debug.Log (skill+"---");
-		string[] _skillname = new string[] {"item_life_", "item_stamina_", "hunter", "hero_skill_1_2","hero_skill_2_2","hero_skill_3_2","hero_skill_4_2","hero_skill_5_2" };
-		return _skillname[skill-1];
+		string[] _spritename = new string[] {"item_life_", "item_stamina_", "hunter", "hero_skill_1_2","hero_skill_2_2","hero_skill_3_2","hero_skill_4_2","hero_skill_5_2" };
+		return _spritename[skill-1];
 	}
 	
 	/// <summary>
@@ -327,11 +326,10 @@ public class menu_item : MonoBehaviour {
 	/// for Health and Stamina, 3 for Hunter, 4 for the hero skills.
 	/// </summary>
 	int Get_ShopSkillPrice(int _level) {
-		int level = _level;
-		int skill = 0;
+		int group = 0;
 		
 		if ( m_selectSkill == MENU_SKILL.HUNTER ) {
-			skill = 3;
+			group = 3;
 		}
 		else if ( m_selectSkill == MENU_SKILL.LUCKY 
 			|| m_selectSkill == MENU_SKILL.EXP 
@@ -339,17 +337,14 @@ public class menu_item : MonoBehaviour {
 			|| m_selectSkill == MENU_SKILL.COIN 
 			|| m_selectSkill == MENU_SKILL.REVIVAL 
 		) {
-			skill = 4;
+			group = 4;
 		}
 		
-		int num = DataManager.instance.Get_skillPrice( skill, level );
-		return num;
+		return DataManager.instance.Get_skillPrice( group, _level );
 	}
 	
 	int Get_ShopItemPrice(SHOP_ITEM _item) {
-		int item = (int)_item;
-		int num = DataManager.instance.Get_ItemPrice( item );
-		return num;
+		return DataManager.instance.Get_ItemPrice( (int)_item );
 	}
 
 	/// <summary>
@@ -754,8 +749,7 @@ public class menu_item : MonoBehaviour {
 				if ( BaseGame.helper_number == 0 )
 				{
 					// 랜덤으로 뽑힘.
-					int ran = UnityEngine.Random.Range(1,5);	// 1~4
-					BaseGame.helper_number = ran;
+					BaseGame.helper_number = UnityEngine.Random.Range(1,5);	// 1~4
 					
 					Set_RandomBox();
 					
@@ -772,9 +766,8 @@ public class menu_item : MonoBehaviour {
 						"Destroys bricks vertically with laser once every 25 seconds.",
 						"Destroys bricks horizontally by transforming into a phoenix once every 25 seconds. "
 					};
-					// Local names for the four helpers. This array hides the field of the same
-					// name, so the item names are not changed.
-					string[] _itemname = new string[]{"Bomb Chick", "Fireball Mole", "Laser Bunny", "Attacking Firebird"};
+					// Local names for the four helpers, so the _itemname field is not changed.
+					string[] _helpername = new string[]{"Bomb Chick", "Fireball Mole", "Laser Bunny", "Attacking Firebird"};
 					string spriteName = "helper_" + BaseGame.helper_number;
 					
 					tk2dSprite itemsprite = GameObject.Find("0_main_item").GetComponent<tk2dSprite>();
@@ -785,7 +778,7 @@ public class menu_item : MonoBehaviour {
 					itemexp.Commit();
 					
 					tk2dTextMesh itemname = GameObject.Find("0_main_item_skill").GetComponent<tk2dTextMesh>();
-					itemname.text = _itemname[BaseGame.helper_number-1];
+					itemname.text = _helpername[BaseGame.helper_number-1];
 					itemname.Commit();
 					
 					tk2dSprite itembuysprite = GameObject.Find("0_main_item_button").GetComponent<tk2dSprite>();
