@@ -230,10 +230,10 @@ public class BoardControl : MonoBehaviour {
 		
 		// Uses up one bought fire item when fireball_count is not already 1 and only during GAME
 		// state. Setting the count to 1 first keeps the item from being used again every frame.
-		if ( BaseGame.fireball_count != 1 && 0< SaveLoad.instance.shopitem_buy[6] ) {
+		if ( BaseGame.fireball_count != 1 && 0< SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_FIRE] ) {
 			if ( BaseGame.game_state == GAME_STATE.GAME ) {
 				BaseGame.fireball_count = 1;
-				SaveLoad.instance.shopitem_buy[6] --;
+				SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_FIRE] --;
 				SaveLoad.instance.Save_Data ();
 		
 				Set_ItemFire();

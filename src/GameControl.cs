@@ -53,7 +53,7 @@ public class GameControl : MonoBehaviour {
 
 		// Uses up one stock of shop item 4 and saves right away, so the item is spent even if the
 		// session ends next.
-		SaveLoad.instance.shopitem_buy[4]--;
+		SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_REVIVAL]--;
 		SaveLoad.instance.Save_Data();
 
 		Change_GameState(GAME_STATE.CONTINUE);
@@ -271,9 +271,9 @@ public class GameControl : MonoBehaviour {
 		Update_GuneItemCount();
 
 		// 자석 사용
-		if ( SaveLoad.instance.shopitem_buy[5] > 0 && !BaseGame.gamecontrol.useMagnet) {
+		if ( SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_MAGNETIC] > 0 && !BaseGame.gamecontrol.useMagnet) {
 			useMagnet = true;
-			SaveLoad.instance.shopitem_buy[5]--;
+			SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_MAGNETIC]--;
 			SaveLoad.instance.Save_Data();
 		}
 	}
@@ -622,7 +622,7 @@ public class GameControl : MonoBehaviour {
 			}
 		}
 		// 아이템(FREE LIFE)으로 부활
-		else if (SaveLoad.instance.shopitem_buy[4] > 0 && !useRevival) {
+		else if (SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_REVIVAL] > 0 && !useRevival) {
 			Util.Move_Panel(GameObject.Find("16_1up_popup_panel").name, true);
 			UISlider hp_slider = GameObject.Find("05_hp_progress").GetComponent<UISlider>();
 			hp_slider.sliderValue = 0f;
@@ -902,11 +902,11 @@ public class GameControl : MonoBehaviour {
 		}
 
 		//더한다. 1번 아이템 체크
-		if (SaveLoad.instance.shopitem_buy[0] > 0) {
+		if (SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_HEART] > 0) {
 			BaseGame.playtime += 20;
 			max_limit += 20;
 
-			SaveLoad.instance.shopitem_buy[0] --;
+			SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_HEART] --;
 			SaveLoad.instance.Save_Data();
 		}
 
@@ -1016,7 +1016,7 @@ public class GameControl : MonoBehaviour {
 					//게임 컨티뉴
 					Change_GameState(GAME_STATE.CONTINUE);
 				}
-				else if (SaveLoad.instance.shopitem_buy[4] > 0 && !useRevival) {
+				else if (SaveLoad.instance.shopitem_buy[(int)SHOP_ITEM.ITEM_REVIVAL] > 0 && !useRevival) {
 					Util.Move_Panel(GameObject.Find("16_1up_popup_panel").name, true);
 					UISlider hp_slider = GameObject.Find("05_hp_progress").GetComponent<UISlider>();
 					hp_slider.sliderValue = 0f;
