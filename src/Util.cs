@@ -42,38 +42,38 @@ public class Util : MonoBehaviour {
     /// Animates in world space with iTween, while the two-argument overload snaps the local
     /// position; 0 means shown and 1000 means off to the side.
     /// </summary>
-    public static void Move_Panel( string _str, bool _isView, float _time )
+    public static void Move_Panel( string _name, bool _isView, float _time )
     {
         // Find returns null if no active object has this name, and the next line then throws.
-        GameObject obj = GameObject.Find(_str);
-        Vector3 vectorPanel = obj.transform.position;
+        GameObject panel = GameObject.Find(_name);
+        Vector3 vectorPanel = panel.transform.position;
         
         if( _isView ){
             vectorPanel.x = 0;
         }else{
             vectorPanel.x = 1000;
         }
-        iTween.MoveTo( obj, iTween.Hash( "position", vectorPanel, "time", _time, "easeType", iTween.EaseType.linear ) );
+        iTween.MoveTo( panel, iTween.Hash( "position", vectorPanel, "time", _time, "easeType", iTween.EaseType.linear ) );
     }
 
-    public static void Move_Panel( string _str, bool _isView )
+    public static void Move_Panel( string _name, bool _isView )
     {
-        GameObject obj = GameObject.Find(_str);
-        Vector3 vectorPanel = obj.transform.localPosition;
+        GameObject panel = GameObject.Find(_name);
+        Vector3 vectorPanel = panel.transform.localPosition;
         
         if( _isView ){
             vectorPanel.x = 0;
         }else{
             vectorPanel.x = 1000;
         }
-        obj.transform.localPosition = vectorPanel;
+        panel.transform.localPosition = vectorPanel;
     }
 
-    public static void Move_Panel( string _str, Vector3 _pos )
+    public static void Move_Panel( string _name, Vector3 _pos )
     {
-        GameObject obj = GameObject.Find(_str);
+        GameObject panel = GameObject.Find(_name);
         
-        Move_Panel(obj, _pos);
+        Move_Panel(panel, _pos);
     }
     
     public static void Move_Panel( GameObject _obj, Vector3 _pos )
@@ -128,8 +128,7 @@ public class Util : MonoBehaviour {
     public static int Convert_PlayLevel(int _level)
     {
         int level = _level - 1;
-        int _playlevel = level % 100 + 1;
-        return _playlevel;
+        return level % 100 + 1;
     }
 
     /// <summary>
@@ -178,34 +177,34 @@ public class Util : MonoBehaviour {
     public static int Check_MaxStetLv( int _lv )
     {
         int levelBonus_max = 0;
-        int __cmp = 0;
+        int lvBase = 0;
   
 		if( SaveLoad.instance.level <= 10 ){
-            __cmp = _lv + 4;
-            levelBonus_max = __cmp * __cmp * 4;
+            lvBase = _lv + 4;
+            levelBonus_max = lvBase * lvBase * 4;
         }else if( SaveLoad.instance.level <= 20 )
         {
-            __cmp = _lv + 4;
-            levelBonus_max = __cmp * __cmp * 5;
+            lvBase = _lv + 4;
+            levelBonus_max = lvBase * lvBase * 5;
         }else if( SaveLoad.instance.level <= 30 )
         {
-            __cmp = _lv + 4;
-            levelBonus_max = __cmp * __cmp * 6;
+            lvBase = _lv + 4;
+            levelBonus_max = lvBase * lvBase * 6;
         }else if( SaveLoad.instance.level <= 40 )
         {
-            __cmp = _lv + 4;
-            levelBonus_max = __cmp * __cmp * 7;
+            lvBase = _lv + 4;
+            levelBonus_max = lvBase * lvBase * 7;
         }else if( SaveLoad.instance.level <= 50 )
         {
-            __cmp = _lv + 4;
-            levelBonus_max = __cmp * __cmp * 8;
+            lvBase = _lv + 4;
+            levelBonus_max = lvBase * lvBase * 8;
         }else if( SaveLoad.instance.level <= 60 )
         {
-            __cmp = _lv + 4;
-            levelBonus_max = __cmp * __cmp * 9;
+            lvBase = _lv + 4;
+            levelBonus_max = lvBase * lvBase * 9;
         }else if( SaveLoad.instance.level > 60 ){
-            __cmp = _lv + 4;
-            levelBonus_max = __cmp * __cmp * 10;
+            lvBase = _lv + 4;
+            levelBonus_max = lvBase * lvBase * 10;
         }
         
         return levelBonus_max;
@@ -233,13 +232,13 @@ public class Util : MonoBehaviour {
         float wait = Update_PaddleTime();
         int count_ ;
         float sub_ = (float)( DateTime.Now - SaveLoad.instance.timepaddelTime ).TotalSeconds; // 흘러간 시간
-        float float_ ;  // 남은 시간
+        float rest_ ;  // 남은 시간
         int p_max_ = Check_MaxStetLv( SaveLoad.instance.level );
         // While lives are full or the level cap is reached, the clock keeps only the partial
         // interval, so no lives pile up while refilling is blocked.
         if( ( SaveLoad.instance.Get_Paddle() >= BaseGame.paddle_Max ) || ( SaveLoad.instance.level_value >= p_max_ ) ){
-            float_ = sub_%wait;
-            SaveLoad.instance.timepaddelTime= DateTime.Now.AddSeconds(-float_);
+            rest_ = sub_%wait;
+            SaveLoad.instance.timepaddelTime= DateTime.Now.AddSeconds(-rest_);
             sub_ = 0;
         }
         
@@ -247,7 +246,7 @@ public class Util : MonoBehaviour {
         // gives 2 lives and keeps 200 s toward the next.
         if( sub_>wait ){
             count_ = (int)(sub_/wait);
-            float_ = sub_%wait;
+            rest_ = sub_%wait;
             
             // Adds to the total including bought lives but writes the capped result into regular
             // lives only, so bought lives are in effect folded into regular ones.
@@ -256,8 +255,8 @@ public class Util : MonoBehaviour {
                 temp_p = BaseGame.paddle_Max;
             }
 
-            SaveLoad.instance.timepaddelTime = DateTime.Now.AddSeconds(-float_);
-            sub_ = float_;
+            SaveLoad.instance.timepaddelTime = DateTime.Now.AddSeconds(-rest_);
+            sub_ = rest_;
             SaveLoad.instance.Set_Paddle(temp_p, false); // 구입한것은 보충가능.
 			GameObject.FindWithTag("GAME_MAIN")?.SendMessage("Set_Paddle");
 		}
@@ -272,7 +271,6 @@ public class Util : MonoBehaviour {
 		uint sec = (uint)_time % 60;
 		uint min = (uint)_time/60;
 
-		string s = string.Format("{0:0}:{1:00}",min,sec);
-		return s;
+		return string.Format("{0:0}:{1:00}",min,sec);
 	}
 }
