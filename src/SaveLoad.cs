@@ -273,11 +273,10 @@ internal class SaveLoad
     /// </summary>
     public void Plus_Treasure(int _plus)
     {
-        double p = System.Math.Truncate((double)(treasure_point + _plus) / 100);
-        treasure_count += (int)p;
+        double hundreds = System.Math.Truncate((double)(treasure_point + _plus) / 100);
+        treasure_count += (int)hundreds;
         
-        int q = (treasure_point + _plus) - (int)p * 100;
-        treasure_point = q;
+        treasure_point = (treasure_point + _plus) - (int)hundreds * 100;
 
         Save_Data();
     }
@@ -394,9 +393,9 @@ internal class SaveLoad
 			mRegist = (int)PlayerPrefsSerializer.Load("regist_user");
 			
 			// The sign-in flag is stored as 0 or 1 and mapped back to a bool here.
-			int flag = (int)PlayerPrefsSerializer.Load("kakaoAuthorized");
+			int authorized = (int)PlayerPrefsSerializer.Load("kakaoAuthorized");
 
-			if (flag == 0)
+			if (authorized == 0)
 			  kakaoAuthorized = false;
 			else
 			  kakaoAuthorized = true;
@@ -479,13 +478,13 @@ internal class SaveLoad
 		PlayerPrefsSerializer.Save("review", review);
 		PlayerPrefsSerializer.Save("regist_user", mRegist);
 		
-		int flag_;
+		int authorized;
 		if (kakaoAuthorized)
-			flag_ = 1;
+			authorized = 1;
 		else
-			flag_ = 0;
+			authorized = 0;
 		
-		PlayerPrefsSerializer.Save("kakaoAuthorized", flag_);
+		PlayerPrefsSerializer.Save("kakaoAuthorized", authorized);
 		
         PlayerPrefsSerializer.Save("option_sound", option_sound);
         PlayerPrefsSerializer.Save("option_effect", option_effect);
