@@ -54,9 +54,9 @@ public class Rank_script : MonoBehaviour {
 	/// Turns the numeric code into a flag name and loads "flag/&lt;name&gt;-hd". A missing texture
 	/// falls back to the default flag. Each call creates a new material.
 	/// </summary>
-	public void setCountry(string name)
+	public void setCountry(string code)
 	{
-		string strKeyCode = get10IntTo2String(int.Parse(name));
+		string strKeyCode = get10IntTo2String(int.Parse(code));
 		
 		
 		UITexture uiTexture = textureImg.GetComponent<UITexture>();
@@ -135,18 +135,17 @@ public class Rank_script : MonoBehaviour {
 	/// </summary>
 	private string get10IntTo2String(int num)
 	{
-		string strLogic = Convert.ToString(num, 2).PadLeft(8, '0');		// 정수를 2진수로 문자열로 변환
-		if(strLogic.Length % 2 == 1){
-			strLogic = "0" + strLogic;
+		string strBinary = Convert.ToString(num, 2).PadLeft(8, '0');		// 정수를 2진수로 문자열로 변환
+		if(strBinary.Length % 2 == 1){
+			strBinary = "0" + strBinary;
 		}
-		int count = (strLogic.Length / 8);
+		int count = (strBinary.Length / 8);
 		byte[] bytes = new byte[count];
 		for(int i = 0; i < count; i++)
 		{
-			string strBirth = strLogic.Substring(i * 8, 8);
-			bytes[i] = (byte)Convert.ToInt32(strBirth, 2);
+			string strByte = strBinary.Substring(i * 8, 8);
+			bytes[i] = (byte)Convert.ToInt32(strByte, 2);
 		}
-		string str = Encoding.Unicode.GetString(bytes);		// byte 배열을 문자로 변환
-		return str;
+		return Encoding.Unicode.GetString(bytes);		// byte 배열을 문자로 변환
 	}
 }

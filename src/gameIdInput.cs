@@ -153,42 +153,39 @@ public class gameIdInput : MonoBehaviour {
 		
 		// Packs the UTF-16 bytes of the string, most significant first, into a single int; more
 		// than four bytes overflows ToInt32.
-		byte[] ns=System.Text.Encoding.Unicode.GetBytes(str);
-		string chReturn="";
-		foreach(byte n in ns)
+		byte[] bytes=System.Text.Encoding.Unicode.GetBytes(str);
+		string strBinary="";
+		foreach(byte b in bytes)
 		{
-			string r=System.Convert.ToString(n,2);
-			chReturn+=r.PadLeft(8,'0');
+			string strByte=System.Convert.ToString(b,2);
+			strBinary+=strByte.PadLeft(8,'0');
 		}
-		int x=System.Convert.ToInt32(chReturn,2);
-		string y=System.Convert.ToString(x,10);
-		int z=System.Convert.ToInt32(y,10);
+		int value=System.Convert.ToInt32(strBinary,2);
+		string strDecimal=System.Convert.ToString(value,10);
 		
-		return z;
+		return System.Convert.ToInt32(strDecimal,10);
 	}
 	
 	string get10IntTo2String(int num)
 	{
 		
 		// Reverses get2StringTo10Int by splitting the binary digits back into 8-bit groups.
-		string st= System.Convert.ToString(num,2).PadLeft(8,'0');
-		if(st.Length%2==1)
+		string strBinary= System.Convert.ToString(num,2).PadLeft(8,'0');
+		if(strBinary.Length%2==1)
 		{
 			
-			st="0"+st;
+			strBinary="0"+strBinary;
 		}
 		
-		int nst=st.Length/8;
-		byte[] btResult=new byte[nst]; 
-		for(int j=0;j<nst;j++)
+		int count=strBinary.Length/8;
+		byte[] btResult=new byte[count]; 
+		for(int j=0;j<count;j++)
 		{
 			
-			string str1=st.Substring(j*8,8);
-			btResult[j]=(byte)System.Convert.ToInt32(str1,2);
+			string strByte=strBinary.Substring(j*8,8);
+			btResult[j]=(byte)System.Convert.ToInt32(strByte,2);
 		}
 		
-		string str=System.Text.Encoding.Unicode.GetString(btResult);
-		
-		return str;
+		return System.Text.Encoding.Unicode.GetString(btResult);
 	}
 }
