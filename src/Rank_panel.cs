@@ -107,11 +107,11 @@ public class Rank_panel : MonoBehaviour {
 	{
 		if(rankList != null)
 		{
-			foreach(Rank_script i in rankList)
+			foreach(Rank_script row in rankList)
 			{
-				if(i != null)
+				if(row != null)
 				{
-					Destroy(i.gameObject);
+					Destroy(row.gameObject);
 				}
 			}
 			rankList = null;
@@ -278,7 +278,7 @@ public class Rank_panel : MonoBehaviour {
 		paddingLimit = 50 + paddingTop;
 		
 		string str;
-		int badWord = 0;
+		int firstChar = 0;
 		
 		if(isLoadLevelRank)
 		{
@@ -290,8 +290,8 @@ public class Rank_panel : MonoBehaviour {
 				str = new string(BaseGame.mLevelRankInfo[i].mStrNickName);
 				// A nickname whose first char is 0 marks an empty slot, and it is skipped.
 				// Position and rank still use i, so a skipped slot leaves a gap.
-				badWord = (int)BaseGame.mLevelRankInfo[i].mStrNickName[0];
-				if(badWord == 0)
+				firstChar = BaseGame.mLevelRankInfo[i].mStrNickName[0];
+				if(firstChar == 0)
 				{
 					continue;
 				}
@@ -301,7 +301,7 @@ public class Rank_panel : MonoBehaviour {
 				instant_button.transform.parent = GameObject.Find("02_rank_grid").transform;
 				// Rows are 76 units apart going down. For example, display index 3 sits at y =
 				// -228.
-				instant_button.transform.localPosition = new Vector3(0,(float)-((i - paddingTop)*76), 0);
+				instant_button.transform.localPosition = new Vector3(0,-((i - paddingTop)*76), 0);
 				instant_button.name = "rankList" + (i - paddingTop);
 				// The display index is sent as a zero-based rank. setRank turns it into the shown
 				// number.
@@ -324,8 +324,8 @@ public class Rank_panel : MonoBehaviour {
 			{
 				str = new string(BaseGame.mWorldRankInfo[i].mStrNickName);
 				Debug.Log("World Record strP = " + str);
-				badWord = (int)BaseGame.mWorldRankInfo[i].mStrNickName[0];
-				if(badWord == 0)
+				firstChar = BaseGame.mWorldRankInfo[i].mStrNickName[0];
+				if(firstChar == 0)
 				{
 					continue;
 				}
@@ -333,7 +333,7 @@ public class Rank_panel : MonoBehaviour {
 				GameObject instant_button = (GameObject)Instantiate(rank_prefabs);
 				Rank_script rankScript = instant_button.GetComponent<Rank_script>();
 				instant_button.transform.parent = GameObject.Find("02_rank_grid").transform;
-				instant_button.transform.localPosition = new Vector3(0,(float)-((i - paddingTop)*76), 0);
+				instant_button.transform.localPosition = new Vector3(0,-((i - paddingTop)*76), 0);
 				
 				instant_button.name = "rankList" + (i - paddingTop);
 				instant_button.SendMessage("setRank",(i - paddingTop),SendMessageOptions.DontRequireReceiver);
