@@ -163,7 +163,7 @@ public class title_script : MonoBehaviour
 		
 		float _first_pos_x = Random.Range( 500,600 );
 		float _continue_pos_x = Random.Range( -550,-500 );
-		float _continue_pos_y = (float)(130 -  (_index*90)) + (float)Random.Range(-5,5);
+		float _continue_pos_y = (float)(130 -  (_index*90)) + Random.Range(-5,5);
 		
 		Vector3 _offpos = cloud_sprite[_index].gameObject.transform.position;
 		float _cloud_movetime = Random.Range(30f, 60f);
@@ -172,8 +172,7 @@ public class title_script : MonoBehaviour
 		int _cloud_randindex = Random.Range(1,5);
 		
 		string _cloud_type = ((bg_type==BG_TYPE.DAY) ? "cloud_day_" : "cloud_night_") + _cloud_randindex;
-		int _type = cloud_sprite[_index].GetSpriteIdByName( _cloud_type );
-		cloud_sprite[_index].spriteId = _type;
+		cloud_sprite[_index].spriteId = cloud_sprite[_index].GetSpriteIdByName( _cloud_type );
 		
 		if(_isFirst)
 		{
