@@ -111,9 +111,9 @@ public class title_script : MonoBehaviour
 		}
 
 		
-		if(BaseGame.screenSize > 16)
+		if(BaseGame.screenSize > SCREEN_SIZE.HEIGHT_16_9)
 			GameObject.Find("00_title_back").transform.localScale = new Vector3( 1, 1.185f, 1 );
-		else if(BaseGame.screenSize == 16)
+		else if(BaseGame.screenSize == SCREEN_SIZE.HEIGHT_16_9)
 			GameObject.Find("00_title_back").transform.localScale = new Vector3( 1, 1.105f, 1 );
 		else
 			GameObject.Find("00_title_back").transform.localScale = new Vector3( 1, 1.0f, 1 );
