@@ -124,9 +124,9 @@ public class TWSocket : MonoBehaviour {
 		public const int nSendLevelNo			= (int)ePacketID._eSCLevelUP;
 	}
 	
-	public void SetSenderObj(GameObject obj)
+	public void SetSenderObj(GameObject sender)
 	{	
-		this.mEventObj = obj ;
+		this.mEventObj = sender ;
 	}
 
 
@@ -193,10 +193,10 @@ public class TWSocket : MonoBehaviour {
 	/// </summary>
 	void WriteHeader(int iID, int iLen)
 	{
- 		mClient.GetStream().Write(BitConverter.GetBytes((Int32)iLen), 0,4);
+ 		mClient.GetStream().Write(BitConverter.GetBytes(iLen), 0,4);
 		mClient.GetStream().Write(BitConverter.GetBytes((Int32)VALID_PACKET), 0,4);
-		mClient.GetStream().Write(BitConverter.GetBytes((Int32)iID), 0,4);
-		mClient.GetStream().Write(BitConverter.GetBytes((Int32)miGameVer), 0,4);
+		mClient.GetStream().Write(BitConverter.GetBytes(iID), 0,4);
+		mClient.GetStream().Write(BitConverter.GetBytes(miGameVer), 0,4);
 	}
 	
 	public void Connect(string strIP, short  iPort)
@@ -212,7 +212,7 @@ public class TWSocket : MonoBehaviour {
 			// Only the result is reported, through DoConnect and then Update as ConnectSocket;
 			// nothing is sent here.
 			miMsgState = (int)MCState.SOCK_CONNECT;
-			mClient.BeginConnect(strIP, (int)iPort, new AsyncCallback(DoConnect), mClient);
+			mClient.BeginConnect(strIP, iPort, new AsyncCallback(DoConnect), mClient);
 		}
 	}
 	
@@ -287,7 +287,7 @@ public class TWSocket : MonoBehaviour {
         // Body is 4 + 42 + 32 = 78 bytes; the widths must match what the server expects.
         WriteHeader((int)ePacketID._eCSRegistUser, 4 + idByte.Length + nickByte.Length);
         
-        mClient.GetStream().Write(BitConverter.GetBytes((Int32)iCountryCode), 0,4);
+        mClient.GetStream().Write(BitConverter.GetBytes(iCountryCode), 0,4);
         
         mClient.GetStream().Write(idByte, 0, idByte.Length);
         mClient.GetStream().Write(nickByte, 0, nickByte.Length);
@@ -322,10 +322,10 @@ public class TWSocket : MonoBehaviour {
 		// 8-byte user ID plus score, character and pet, four bytes each: 20 bytes.
 		WriteHeader((int)ePacketID._eCSRegistScore, 8+4+4+4);
 		mClient.GetStream().Write(BitConverter.GetBytes((UInt64)(SaveLoad.instance.userId)), 0,8);
-		mClient.GetStream().Write(BitConverter.GetBytes((Int32)iScore), 0,4);
+		mClient.GetStream().Write(BitConverter.GetBytes(iScore), 0,4);
 		
-		mClient.GetStream().Write(BitConverter.GetBytes((Int32)SaveLoad.instance.selectchr), 0,4);
-		mClient.GetStream().Write(BitConverter.GetBytes((Int32)SaveLoad.instance.selectpet), 0,4);
+		mClient.GetStream().Write(BitConverter.GetBytes(SaveLoad.instance.selectchr), 0,4);
+		mClient.GetStream().Write(BitConverter.GetBytes(SaveLoad.instance.selectpet), 0,4);
 		Debug.Log("char:"+SaveLoad.instance.selectchr+ "   pet:"+SaveLoad.instance.selectpet);
 		mClient.GetStream().Flush();
 	}
@@ -334,7 +334,7 @@ public class TWSocket : MonoBehaviour {
 	{
 		WriteHeader((int)ePacketID._eCSLevelUP, 8+4);
 		mClient.GetStream().Write(BitConverter.GetBytes((UInt64)(SaveLoad.instance.userId)), 0,8);
-		mClient.GetStream().Write(BitConverter.GetBytes((Int32)iLevel), 0,4);
+		mClient.GetStream().Write(BitConverter.GetBytes(iLevel), 0,4);
 		mClient.GetStream().Flush();
 	}
 	
