@@ -267,14 +267,20 @@ public class cm_sound : MonoBehaviour {
 	
 	public void Play_Sound(CM_SOUND _index , int _audioindex , bool _isloop)
 	{
+        Play_Effect(_index, audio_effect[_audioindex], _isloop);
+	}
+
+	// Plays an effect clip on the given source, only while effects are on.
+	void Play_Effect(CM_SOUND _index , AudioSource source, bool _isloop)
+	{
         // The clip is loaded even with effects off, so the cache fills either way.
         var clip = GetAudioClip((int)_index);
 
         if (SaveLoad.instance.option_effect == 1)
 		{
-            audio_effect[_audioindex].loop = _isloop;
-            audio_effect[_audioindex].clip = clip;
-            audio_effect[_audioindex].Play();
+            source.loop = _isloop;
+            source.clip = clip;
+            source.Play();
         }
 	}
 
@@ -339,13 +345,7 @@ public class cm_sound : MonoBehaviour {
         _fadeInLoop = false;
         _fadeOutLoop = false;
 
-        var clip = GetAudioClip((int)_index);
-        if (SaveLoad.instance.option_effect == 1)
-        {
-            audio_loop.loop = true;
-            audio_loop.clip = clip;
-            audio_loop.Play();
-        }
+        Play_Effect(_index, audio_loop, true);
     }
 
     public void Stop_Loop()
